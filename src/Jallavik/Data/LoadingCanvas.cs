@@ -1,0 +1,12 @@
+namespace Jallavik.Data{
+	using UnityEngine;
+	using Jallavik.Utils;
+
+	public class LoadingCanvas : BaseMonoBehaviour, LoadingDataListener
+	{
+		public void OnCompleteLoadingData ()
+		{
+			Destroy(gameObject);
+		}
+	}
+}

@@ -1,0 +1,91 @@
+namespace Jallavik.Data{
+	using System.Collections.Generic;
+	using UnityEngine;
+
+	/// <summary>
+	/// パラメータのモデル
+	/// </summary>
+	public static class ParameterModel
+	{
+		// マスターデータ用
+		private const string KEY_CLASS = "class";
+		private const string KEY_PROPERTY = "property";
+		private const string KEY_VALUE = "value";
+
+		// ローカルデータ用
+		private const string SEPARATER_KEYS = "$";
+
+		/// <summary>
+		/// サーバから受け取ったjsonからパラメータ情報を作成
+		/// </summary>
+		/// <param name="jsonDictionary">Json dictionary.</param>
+		public static void SetParameterData(Dictionary<string, object> jsonDictionary)
+		{
+			foreach (KeyValuePair<string, object > item in jsonDictionary)
+			{
+				if (!item.Key.Equals("param") && !item.Key.Equals("gimmick")) continue;
+
+				List<object> param = item.Value as List<object>;
+				foreach (object json in param)
+				{
+					Dictionary<string, object > jsonDic = json as Dictionary<string, object >;
+					SetParameterData((string)jsonDic[KEY_CLASS],(string)jsonDic[KEY_PROPERTY],(string)jsonDic[KEY_VALUE]);
+				}
+			}
+		}
+
+		public static void SetParameterData(string clazz, string property, string value){
+			string key = clazz + SEPARATER_KEYS + property;
+
+			string v = ModelUtility.EncryptValue (value);
+			PlayerPrefs.SetString (ModelUtility.EncryptKey(key), v);
+		}
+
+
+		public static R GetProperty<R>(string clazz, string property)
+		{
+			R result = default(R);
+
+			string key = clazz + SEPARATER_KEYS + property;
+			string cryptedValue = PlayerPrefs.GetString (ModelUtility.EncryptKey(key));
+			string decryptedValue = ModelUtility.DecryptValue (cryptedValue);
+			if (decryptedValue != string.Empty) 
+			{
+				try {
+					object castedData = default(R);
+					if (typeof(R) == typeof(float))
+					{
+						castedData = float.Parse(decryptedValue);
+					}
+					else if (typeof(R) == typeof(int)){
+						castedData = int.Parse(decryptedValue);
+					}
+					else if (typeof(R) == typeof(string)){
+						castedData = decryptedValue;
+					}
+					else if (typeof(R) == typeof(bool)) {
+						castedData = bool.Parse(decryptedValue);
+					}
+					else {
+						Debug.LogError("data のキャストに失敗しました : " + decryptedValue);
+					}
+					result = (R)(object)castedData;
+				}catch ( System.Exception e ){
+					Debug.Log(e.StackTrace);
+				}
+			}
+			return result;
+		}
+
+		public static bool IsExist(string clazz, string property){
+			
+			string key = clazz + SEPARATER_KEYS + property;
+
+			string k = ModelUtility.EncryptKey(key);
+			if (!PlayerPrefs.HasKey (k)) {
+				Debug.LogWarning ("data 取得失敗 : class : " + clazz + ", property : " + property);
+			}
+			return PlayerPrefs.HasKey(k);
+		}
+	}
+}

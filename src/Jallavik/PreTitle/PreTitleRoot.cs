@@ -1,0 +1,27 @@
+using Jallavik.Sound;
+using Jallavik.Utils;
+
+
+namespace Jallavik.PreTitle
+{
+    public class PreTitleRoot : SceneRoot<PreTitleRoot>
+    {
+        protected override SceneController.Scene GetCurrentScene()
+        {
+            return SceneController.Scene.None;
+        }
+
+        /// <summary>
+        /// The move to Title is held back until application data reports ready.
+        /// </summary>
+        protected override bool CanMove(SceneController.Scene destination)
+        {
+            return IsReadyApplicationData();
+        }
+
+        protected override SceneController.Scene GetTargetScene()
+        {
+            return SceneController.Scene.Title;
+        }
+    }
+}

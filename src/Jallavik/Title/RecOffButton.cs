@@ -1,0 +1,19 @@
+using Jallavik.Utils;
+using UnityEngine;
+using UnityEngine.UI;
+namespace Jallavik.Title
+{
+	public class RecOffButton : BaseMonoBehaviour
+	{
+        /// <summary>
+        /// Binds the click to the static handler in code; without a Button component nothing is
+        /// bound.
+        /// </summary>
+        void Awake() {
+            Button b = gameObject.GetComponent<Button> ();
+            if (b != null) {
+                b.onClick.AddListener (RecSettingEventListener.OnRecOffButton);
+            }
+        }
+    }
+}

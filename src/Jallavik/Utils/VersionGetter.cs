@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using Jallavik.Data;
+using UnityEngine;
+
+namespace Jallavik.Utils {
+	class VersionGetter {
+		public VersionGetter() {
+		}
+		public static string GetAppVersion() {
+			string version = "1.0.0";
+			version = AndroidVersionCheck.GetAppVersionName_Android();
+			return version;
+		}
+
+		/// <summary>
+		/// True when the locally saved version differs from the app version, or the server entry
+		/// for this app version has force_update_flag set.
+		/// </summary>
+		public static bool CheckVersionAndMasterDataFlag(Dictionary<string, object> jsonDictionary) {
+			string bundleVersion = OptionData.GetAppVersionFromLocalData();
+			Debug.Log("local data version : " + bundleVersion);
+			string appVersion = GetAppVersion();
+			Debug.Log("app version : " + appVersion);
+			bool force_update_flag = false;
+
+			// Only the first entry equal to the app version is considered.
+			foreach(var j in jsonDictionary["version"] as List<object>) {
+				var v = j as Dictionary<string, object>;
+				if(!appVersion.Equals(v ["version"].ToString())) continue;
+
+				// Compared as text, so only the exact string true sets the flag.
+				if(v ["force_update_flag"].ToString().Equals("true")) {
+					force_update_flag = true;
+				}
+				break;
+			}
+
+
+			if(!bundleVersion.Equals(appVersion) || force_update_flag) {
+				return true;
+			} else {
+				return false;
+			}
+		}
+
+		/// <summary>
+		/// Joins the first three dot-separated parts: 1.2.3 becomes 123.
+		/// </summary>
+		public static int ConvertCompareInteger(string bundleVersion){
+			char[] splitter = { '.' };
+			string[] vArray = bundleVersion.Split (splitter);
+			string v = vArray[0] + vArray[1] + vArray[2];
+			return int.Parse (v);
+		}
+	}
+}

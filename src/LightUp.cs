@@ -1,0 +1,47 @@
+using UnityEngine;
+using System.Collections;
+using UnityEngine.UI;
+
+[RequireComponent(typeof(Image))]
+public class LightUp : MonoBehaviour
+{
+    const float MAX_SCALE_WEIGHT = 12f;
+    Image _faaa;
+
+    float _effectTime;
+
+    /// <summary>
+    /// Must be given a positive time before Start runs the effect.
+    /// </summary>
+    public void Init(float effectTime)
+    {
+        _effectTime = effectTime;
+    }
+
+    void Awake()
+    {
+        _faaa = GetComponent<Image>();
+    }
+
+    void Start()
+    {
+        StartCoroutine(ExecLightUp());
+    }
+
+    IEnumerator ExecLightUp()
+    {
+        float startTime = Time.time;
+        float elapsedRatio = 0f;
+        Vector3 defaultScale = transform.localScale;
+        transform.localScale = Vector3.zero;
+
+        while (elapsedRatio < 1f)
+        {
+            elapsedRatio = (Time.time - startTime) / _effectTime;
+            // Grows linearly from zero to 12× the original scale. The ratio isn't clamped, so the
+            // last frame can go slightly past 12×.
+            transform.localScale = defaultScale * MAX_SCALE_WEIGHT * elapsedRatio;
+            yield return null;
+        }
+    }
+}

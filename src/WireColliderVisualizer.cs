@@ -1,0 +1,48 @@
+using UnityEngine;
+ 
+public class WireColliderVisualizer : MonoBehaviour
+{
+	public  Material mat ;
+	PolygonCollider2D[] polys ;
+
+
+	void Start()
+	{
+		// Collects the colliders only once, from the object named "Field(Clone)", including
+		// inactive children.
+		polys = GameObject.Find("Field(Clone)").GetComponentsInChildren<PolygonCollider2D>(true);
+	}
+ 
+    void OnPostRender()
+    {
+		if(!mat )
+        {
+            Debug.LogError("Please Assign a material on the inspector");
+            return;
+        }
+
+        if( polys == null ) return ;
+
+		GL.PushMatrix();
+		mat.SetPass(0);
+		GL.LoadOrtho();
+		GL.Begin(GL.LINES);
+
+		GL.Color(Color.red);
+
+		foreach(PolygonCollider2D poly in polys)
+		{
+			foreach(var vec in poly.points)
+			{
+				var screenVec = Camera.main.WorldToScreenPoint(poly.transform.position + new Vector3(vec.x, vec.y));
+				// GL.LoadOrtho uses 0 to 1 coordinates, so screen pixels are divided by the screen
+				// size.
+				GL.Vertex(new Vector3(screenVec.x / Screen.width , screenVec.y / Screen.height, 0f));
+			}
+		}
+
+		GL.End();
+		GL.PopMatrix();
+
+    }
+}
