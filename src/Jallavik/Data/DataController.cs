@@ -149,15 +149,15 @@ namespace Jallavik.Data
         /// <summary>
         /// プロパティを更新
         /// </summary>
-		public static void SavePropertyLocalData<T>(Type clazz, Expression<Func<T>> property, string value, bool saveDiskFlag = false) 
+		public static void SavePropertyLocalData<T>(Type clazz, Expression<Func<T>> property, string value, bool saveDiskFlag = false, bool isEncrypt = true) 
         {
             string propertyName = GetPropertyName<T>(property);
-            SavePropertyLocalData(clazz.Name, propertyName, value, saveDiskFlag);
+            SavePropertyLocalData(clazz.Name, propertyName, value, saveDiskFlag, isEncrypt);
         }
 
-        public static void SavePropertyLocalData(string clazz, string property, string value, bool saveDiskFlag = false)
+        public static void SavePropertyLocalData(string clazz, string property, string value, bool saveDiskFlag = false, bool isEncrypt = true)
         {
-            ParameterModel.SetParameterData(clazz, property, value);
+            ParameterModel.SetParameterData(clazz, property, value, isEncrypt);
             if (saveDiskFlag) SaveDiskManualy();
         }
 

@@ -7,7 +7,6 @@ namespace Jallavik.Data{
 	public static class ModelUtility
 	{
 		private const string ENCRYPT_KEY = "YOUR_ENCRYPT_KEY";
-		private const string DECRYPT_KEY = "YOUR_DECRYPT_KEY";
 
 		public static string EncryptKey(string key){
 			byte[] keyBytes = ConvertUtility.ConvertByte (key);
@@ -22,7 +21,7 @@ namespace Jallavik.Data{
 		}
 
 		public static string DecryptValue(string cryptedValue){
-			byte[] decryptedBytes = CryptUtility.Decrypt (cryptedValue, DECRYPT_KEY);
+			byte[] decryptedBytes = CryptUtility.Decrypt (cryptedValue, ENCRYPT_KEY);
 			return ConvertUtility.ConvertByteToStringEncode (decryptedBytes);
 		}
 	}

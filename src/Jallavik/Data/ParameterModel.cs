@@ -34,9 +34,18 @@ namespace Jallavik.Data{
 			}
 		}
 
-		public static void SetParameterData(string clazz, string property, string value){
+		/// <summary>
+		/// Plain values live under the plain key, encrypted ones under the encrypted key; saving
+		/// one way drops the other so that a read finds the latest.
+		/// </summary>
+		public static void SetParameterData(string clazz, string property, string value, bool isEncrypt = true){
 			string key = clazz + SEPARATER_KEYS + property;
 
+			PlayerPrefs.DeleteKey (isEncrypt ? key : ModelUtility.EncryptKey(key));
+			if (!isEncrypt) {
+				PlayerPrefs.SetString (key, value);
+				return;
+			}
 			string v = ModelUtility.EncryptValue (value);
 			PlayerPrefs.SetString (ModelUtility.EncryptKey(key), v);
 		}
@@ -47,8 +56,8 @@ namespace Jallavik.Data{
 			R result = default(R);
 
 			string key = clazz + SEPARATER_KEYS + property;
-			string cryptedValue = PlayerPrefs.GetString (ModelUtility.EncryptKey(key));
-			string decryptedValue = ModelUtility.DecryptValue (cryptedValue);
+			string decryptedValue = PlayerPrefs.HasKey (key) ? PlayerPrefs.GetString (key)
+				: ModelUtility.DecryptValue (PlayerPrefs.GetString (ModelUtility.EncryptKey(key)));
 			if (decryptedValue != string.Empty) 
 			{
 				try {
@@ -82,10 +91,10 @@ namespace Jallavik.Data{
 			string key = clazz + SEPARATER_KEYS + property;
 
 			string k = ModelUtility.EncryptKey(key);
-			if (!PlayerPrefs.HasKey (k)) {
+			if (!PlayerPrefs.HasKey (k) && !PlayerPrefs.HasKey (key)) {
 				Debug.LogWarning ("data 取得失敗 : class : " + clazz + ", property : " + property);
 			}
-			return PlayerPrefs.HasKey(k);
+			return PlayerPrefs.HasKey(k) || PlayerPrefs.HasKey (key);
 		}
 	}
 }

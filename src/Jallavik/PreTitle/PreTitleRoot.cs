@@ -6,6 +6,18 @@ namespace Jallavik.PreTitle
 {
     public class PreTitleRoot : SceneRoot<PreTitleRoot>
     {
+        private bool _isMoving = false;
+
+        /// <summary>
+        /// Starts the move to the title once application data is ready, once.
+        /// </summary>
+        private void Update()
+        {
+            if (_isMoving || !IsReadyApplicationData()) return;
+            _isMoving = true;
+            MoveScene();
+        }
+
         protected override SceneController.Scene GetCurrentScene()
         {
             return SceneController.Scene.None;

@@ -1,4 +1,3 @@
-using Jallavik.Trophy;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;

@@ -14,7 +14,7 @@ namespace Jallavik.Lobi.Ranking
 	{
 		const string RANKING_ID = "test";
 
-		public static void TryCreateAccount(System.Action<string> callback)
+		public static void TryCreateAccount(System.Action<string> callback = null)
 		{
 			// Returns without calling callback, so a caller waiting on it gets nothing when
 			// already signed in.
