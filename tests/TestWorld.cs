@@ -3,6 +3,7 @@
 // never came.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -21,6 +22,7 @@ namespace Tests
 
 		public TestWorld()
 		{
+			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;   // as the player sets it
 			Directory.CreateDirectory(Folder);
 			Settings.DataFolder = Folder;
 			PlayerPrefs.Unload();

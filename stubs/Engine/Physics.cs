@@ -97,6 +97,8 @@ namespace UnityEngine
 	{
 		static readonly HashSet<(Collider2D, Collider2D)> _touching = new HashSet<(Collider2D, Collider2D)>();
 
+		internal static void Reset() => _touching.Clear();
+
 		static List<Collider2D> Colliders() =>
 			Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled).ToList();
 

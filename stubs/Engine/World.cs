@@ -43,9 +43,14 @@ namespace UnityEngine
 			for (int i = 0; i < frames; i++) World.Step();
 		}
 
+		/// <summary>Raised by Reset, so that stand-ins with state of their own start afresh too.</summary>
+		public static event Action WorldReset;
+
 		/// <summary>Ends the world: every object, timer and registration goes; time starts again at 0.</summary>
 		public static void Reset()
 		{
+			WorldReset?.Invoke();
+			Physics2D.Reset(); AndroidDevice.Gallery.Clear(); AndroidDevice.Tweets.Clear();
 			foreach (GameObject go in World.Objects.ToList()) go.destroyed = true;
 			World.Objects.Clear(); World.Later.Clear(); World.Invokes.Clear(); World.PendingDestroy.Clear();
 			World.PendingLoads.Clear(); World.Scenes.Clear(); Coroutines.All.Clear(); Resources.Registry.Clear();

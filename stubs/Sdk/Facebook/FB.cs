@@ -1,8 +1,8 @@
 // Stand-in for the Facebook SDK for Unity's entry point (Facebook.FB). Init, Login and Graph
 // requests answer on a later frame, like the SDK. Login signs in unless FB.RefuseLogin is set
 // (for a test of the refused-login path); API("me/photos", POST, ...) posts the form's photo and
-// message (the post is logged with its id) and answers {"id":"<post id>"} in Text; a request without login, or to
-// another path, answers an empty Text with an Error.
+// message (the post is logged with its id) and answers {"id":"<post id>"} in Text; a request
+// without login, without a photo or to another path answers an empty Text with an Error.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -3,7 +3,8 @@
 //   SendRanking    -> {"status_code":0}
 //   GetRankingList -> {"status_code":0,"result":{"rankings":[{"id":ID,"order":{"score":S,"rank":R}}, ...]}}
 //                     one entry per ranking in which the player has a score, with the player's
-//                     best S and rank R = 1 + number of users with a better best.
+//                     best S and rank R = 1 + number of users with a better best; no answer
+//                     while the player has no score.
 // Without an account both answer {"status_code":101}.
 using System.Collections.Generic;
 
@@ -50,6 +51,11 @@ namespace Kayac.Lobi.SDK
                             { "order", new Dictionary<string, object> { { "score", score }, { "rank", rank } } },
                         });
                     }
+                }
+                if (rankings.Count == 0)
+                {
+                    UnityEngine.Debug.Log("Lobi: the player has no score yet; no ranking list to answer");
+                    return null;
                 }
                 Dictionary<string, object> answer = Status(0);
                 answer["result"] = new Dictionary<string, object> { { "rankings", rankings } };

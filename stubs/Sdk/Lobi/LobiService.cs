@@ -108,13 +108,18 @@ namespace Kayac.Lobi.SDK
         }
 
         /// <summary>Handles a request on the next frame, as the native SDK does: runs the service's
-        /// side (answer) and delivers its JSON to the named object's method; a reply whose object
+        /// side (answer) and delivers its JSON (none when it answers null) to the named object's method; a reply whose object
         /// is gone is logged and dropped.</summary>
         internal static void Reply(string objectName, string methodName, Func<object> answer)
         {
             Scheduler.Later(() =>
             {
-                string json = MiniJSON.Json.Serialize(answer());
+                object reply = answer();
+                if (reply == null)
+                {
+                    return;
+                }
+                string json = MiniJSON.Json.Serialize(reply);
                 GameObject receiver = GameObject.Find(objectName);
                 if (receiver == null)
                 {
