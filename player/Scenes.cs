@@ -31,7 +31,17 @@ namespace Player
 			Prefab("Prefabs/Review/ReviewPanel", () => ReviewPanel(null));
 			Scheduler.RegisterScene("PreTitle", PreTitle);
 			Scheduler.RegisterScene("Title", Title);
+			RegisterSetting();
+			RegisterGame();
+			RegisterGameResult();
+			RegisterCollections();
 		}
+
+		// Each scene group registers its prefabs and scene in a file of its own.
+		static partial void RegisterSetting();
+		static partial void RegisterGame();
+		static partial void RegisterGameResult();
+		static partial void RegisterCollections();
 
 		static void NoDestroyRoot()
 		{
