@@ -25,7 +25,7 @@ namespace Player
 		{
 			T c = go.GetComponent<T>() ?? go.AddComponent<T>();
 			for (int i = 0; i < fields.Length; i += 2) Set(c, (string)fields[i], fields[i + 1]);
-			foreach (FieldInfo f in Fields(typeof(T)).Where(f => f.FieldType == typeof(AudioClip) && f.GetValue(c) == null))
+			foreach (FieldInfo f in Fields(typeof(T)).Where(f => c is MonoBehaviour && f.FieldType == typeof(AudioClip) && f.GetValue(c) == null))
 				f.SetValue(c, new AudioClip { name = f.Name.Trim('_') });
 			return c;
 		}
