@@ -53,8 +53,9 @@ namespace Player
 				Add<DataController>(root);
 				Add<DataGetterFromMaster>(root);
 				GameObject se = Go("SEManager", root.transform), bgm = Go("BGMManager", root.transform);
+				var title = new AudioClip { name = "bgm_title" };   // the BGM source starts on the title track (BGMManager's first nowBgm_)
 				Add<SoundManager>(root, "seManager_", Add<SEManager>(se, "audioSource_", Add<AudioSource>(se)),
-					"bgmManager_", Add<BGMManager>(bgm, "audioSource_", Add<AudioSource>(bgm), "nowVolume_", 1f));
+					"bgmManager_", Add<BGMManager>(bgm, "audioSource_", Add<AudioSource>(bgm, "clip", title, "playOnAwake", true), "bgm_title_", title, "nowVolume_", 1f));
 				Add<SNSConnector>(root);
 				Add<Camera>(Go("BackgroundCamera", root.transform));
 				return root;

@@ -222,6 +222,7 @@ namespace UnityEngine
 		public bool isPlaying { get; private set; }
 		public AudioClip lastOneShot { get; private set; }
 		public float time { get; set; }
+		void OnEnable() { if (playOnAwake) Play(); }
 		public void Play() { isPlaying = clip != null; time = 0; }
 		public void Stop() { isPlaying = false; }
 		public void Pause() { isPlaying = false; }
