@@ -40,7 +40,7 @@ namespace Player
 			}
 		}
 
-		static bool Named(GameObject go, string name) => go.name == name || Path(go).EndsWith("/" + name);
+		static bool Named(GameObject go, string name) => go.name == name || ("/" + Path(go)).EndsWith("/" + name);
 		static string Path(GameObject go) => go.transform.parent == null ? go.name : Path(go.transform.parent.gameObject) + "/" + go.name;
 
 		/// <summary>Clicks the active, interactable Button or Toggle of that name or path, then runs a frame.</summary>

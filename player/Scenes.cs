@@ -101,7 +101,7 @@ namespace Player
 			Add<HighScoreAccessor>(Text("HighScore", panel.transform).gameObject);
 			Add<UserLevelAccessor>(panel, "_userLevelText", Text("UserLevel", panel.transform));
 			Add<UserTitleAccessor>(panel, "_userTitleText", Text("UserTitle", panel.transform));
-			Add<RankingAccessor>(panel, "_rankingText", Text("Ranking", panel.transform));
+			Add<RankingAccessor>(panel, "_rankingText", Text("RankingText", panel.transform));
 			GameObject main = Ui("UserTitleMain", panel.transform);
 			Add<UserTitleMain>(main, "_userTitleText", Text("Title", main.transform), "_totalScoreText", Text("TotalScore", main.transform),
 				"_nextScoreText", Text("NextScore", main.transform), "_image", Image("Don", main.transform));
