@@ -1,4 +1,4 @@
-// The player's commands: wait, tap, press, release, drag, key, slide, show (see README).
+// The player's commands: wait, tap, press, release, drag, key, slide, show, place (see README).
 using System;
 using System.Globalization;
 using System.IO;
@@ -31,6 +31,7 @@ namespace Player
 					case "key": Key(a[1]); break;
 					case "slide": Slide(string.Join(" ", a.Skip(1).Take(a.Length - 2)), F(a[a.Length - 1])); break;
 					case "show": Show(a.Length > 1 ? string.Join(" ", a.Skip(1)) : null); break;
+					case "place": Place(a[1], a.Length > 2 ? string.Join(" ", a.Skip(2)) : null); break;
 					default: _out.WriteLine("unknown command: " + a[0]); break;
 				}
 			}
@@ -76,6 +77,16 @@ namespace Player
 			Input.SetKey(key, true);
 			Scheduler.Step();
 			Input.SetKey(key, false);
+		}
+
+		/// <summary>Puts a debug component (MusicTest, StarsTest, Cube, ...) on the named object, or on a new one.</summary>
+		void Place(string type, string name)
+		{
+			Type t = typeof(SceneController).Assembly.GetTypes().FirstOrDefault(x => x.Name == type && typeof(Component).IsAssignableFrom(x));
+			GameObject go = name == null ? new GameObject(type) : UnityEngine.Object.FindObjectsOfType<Transform>().Select(x => x.gameObject).FirstOrDefault(g => Named(g, name));
+			if (t == null || go == null) { _out.WriteLine("cannot place " + type + (name == null ? "" : " on " + name)); return; }
+			go.AddComponent(t);
+			Scheduler.Step();
 		}
 
 		void Slide(string name, float value)
