@@ -51,7 +51,7 @@ namespace UnityEngine
 		{
 			WorldReset?.Invoke();
 			Physics2D.Reset(); AndroidDevice.Gallery.Clear(); AndroidDevice.Tweets.Clear();
-			foreach (GameObject go in World.Objects.ToList()) go.destroyed = true;
+			foreach (GameObject go in World.Objects.ToList()) { go.destroyed = true; go.components.ForEach(c => c.destroyed = true); }
 			World.Objects.Clear(); World.Later.Clear(); World.Invokes.Clear(); World.PendingDestroy.Clear();
 			World.PendingLoads.Clear(); World.Scenes.Clear(); Coroutines.All.Clear(); Resources.Registry.Clear();
 			Time.Reset(); Input.Reset(); Application.loadedLevelName = "";
@@ -133,6 +133,8 @@ namespace UnityEngine
 			{
 				if (go.isAsset) { Debug.LogError("Destroying assets is not permitted to avoid data loss."); return; }
 				go.transform.parent?.children.Remove(go.transform);
+				foreach (Behaviour b in go.Hierarchy().Reverse().SelectMany(g => g.components).OfType<Behaviour>().ToList())
+					Deactivate(b);   // every OnDisable first, while the objects still hold all their components
 				foreach (GameObject g in go.Hierarchy().Reverse().ToList())
 				{
 					foreach (Component c in g.components.ToList()) DestroyComponent(c);
@@ -197,6 +199,7 @@ namespace UnityEngine
 				PendingLoads.Remove(load);
 				ActivateScene(load.scene, load.additive);
 				load.op.Complete();
+				Coroutines.ResumeOn(load.op);   // as in Unity: after the new scene's Awake, before its Start
 				break;
 			}
 			foreach (var later in Later.Where(l => l.frame <= Time.frameCount).ToList())
@@ -300,6 +303,12 @@ namespace UnityEngine
 					c.waiting = () => inner.done;
 					break;
 			}
+		}
+
+		/// <summary>Runs on at once the coroutines that wait on this operation.</summary>
+		public static void ResumeOn(object op)
+		{
+			foreach (Coroutine c in All.Where(c => !c.done && c.routine.Current == op).ToList()) Advance(c);
 		}
 
 		public static void Resume(bool endOfFrame)
