@@ -107,7 +107,7 @@ namespace Player
 					case Image i: line += string.Format(CultureInfo.InvariantCulture, " image={0} fill={1:0.###}", i.sprite?.name ?? "-", i.fillAmount) + (i.enabled ? "" : " (off)"); break;
 					case Slider s: line += string.Format(CultureInfo.InvariantCulture, " slider={0:0.###}", s.value); break;
 					case Toggle t: line += " toggle=" + (t.isOn ? "on" : "off"); break;
-					case Button b: line += b.interactable ? " [button]" : " [button, disabled]"; break;
+					case Button b: line += !b.enabled ? " [button, off]" : b.interactable ? " [button]" : " [button, disabled]"; break;
 					case AudioSource s: line += string.Format(CultureInfo.InvariantCulture, " audio={0} volume={1:0.###}{2}{3}", s.clip?.name ?? "-", s.volume, s.isPlaying ? " playing" : "", s.lastOneShot != null ? " last-se=" + s.lastOneShot.name : ""); break;
 					case SpriteRenderer r: line += " sprite=" + (r.sprite?.name ?? "-"); break;
 				}
