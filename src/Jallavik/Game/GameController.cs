@@ -216,12 +216,12 @@ namespace Jallavik.Game {
 		}
 
         /// <summary>
-        /// The clear count rises on every call, but the effect and coroutines start only once per
-        /// controller because of the flag.
+        /// The count, the effect and the coroutines run only once per controller because of the
+        /// flag.
         /// </summary>
         public static void GameClear() {
-			GameData.SetGameClearCount(GameData.GetGameClearCount() + 1);
 			if (Instance.isClearEffect) return;
+			GameData.SetGameClearCount(GameData.GetGameClearCount() + 1);
 
 			Instance.isClearEffect = true;
 			ClearEffect();
