@@ -61,7 +61,7 @@ namespace Player
 					return half;
 				});
 			}
-			GameObject list = Scheduler.Prefab(ListCanvas), details = Scheduler.Prefab(DetailsCanvas), share = Scheduler.Prefab(SharePanel);
+			GameObject list = Scheduler.Prefab(ListCanvas), details = Scheduler.Prefab(DetailsCanvas), share = _sharePanel;
 			Scheduler.RegisterScene("Collections", () =>
 			{
 				GameObject root = Go("CollectionsRoot");
@@ -129,19 +129,6 @@ namespace Player
 			GameObject badge = Image("CheckBadge", null, "Collections/check_badge").gameObject;   // a prefab of its own
 			Add<CheckBadgeSetter>(Button("ButtonShareImage(Clone)", canvas.transform, on.OnClickedSharePhotoButton).gameObject, "badgePrefab", badge);
 			return canvas;
-		}
-
-		/// <summary>The share panel: the screenshot and the buttons to post it or save it, and to close.</summary>
-		static GameObject SharePanel()
-		{
-			GameObject panel = Ui("SharePanel");
-			var on = Add<SharePopupEventListener>(panel);
-			Add<ShareImageGetter>(Ui("ShareImage", panel.transform));
-			Button("FacebookButton", panel.transform, on.OnFaceBookButton);
-			Button("TweetButton", panel.transform, on.OnTweetButton);
-			Button("SaveButton", panel.transform, on.OnSaveButton);
-			Button("CloseButton", panel.transform, on.OnCloseButton);
-			return panel;
 		}
 	}
 }

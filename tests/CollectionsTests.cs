@@ -111,7 +111,7 @@ namespace Tests
 			Transform panel = details.Find("SharePanel(Clone)");
 			Assert.NotNull(panel);
 			Assert.Equal(Screen.width, ((Texture)panel.GetComponentInChildren<RawImage>().texture).width);
-			Commands.Tap("CloseButton");
+			Commands.Tap("ShareCloseButton");
 			Assert.Null(details.Find("SharePanel(Clone)"));
 
 			Commands.Tap("ButtonBack");

@@ -114,7 +114,7 @@ namespace Tests
 			Tap("CloseButton(Clone)");
 			Tap("ButtonGoTitle(Clone)");
 			Scheduler.Run(2);
-			Assert.Equal(("2000", "イケ麺Lv. 2", "1位", "3234"), (Text("HighScore"), Text("UserLevel"), Text("Ranking"), Text("TotalScore")));
+			Assert.Equal(("2000", "イケ麺Lv. 2", "1位", "3234"), (Text("HighScore"), Text("UserLevel"), Text("RankingText"), Text("TotalScore")));
 		}
 
 		[Fact]
