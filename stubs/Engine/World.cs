@@ -51,7 +51,7 @@ namespace UnityEngine
 		{
 			WorldReset?.Invoke();
 			Physics2D.Reset(); AndroidDevice.Gallery.Clear(); AndroidDevice.Tweets.Clear();
-			foreach (GameObject go in World.Objects.ToList()) go.destroyed = true;
+			foreach (GameObject go in World.Objects.ToList()) { go.destroyed = true; go.components.ForEach(c => c.destroyed = true); }
 			World.Objects.Clear(); World.Later.Clear(); World.Invokes.Clear(); World.PendingDestroy.Clear();
 			World.PendingLoads.Clear(); World.Scenes.Clear(); Coroutines.All.Clear(); Resources.Registry.Clear();
 			Time.Reset(); Input.Reset(); Application.loadedLevelName = "";
