@@ -71,7 +71,7 @@ namespace Jallavik.Game
             {
                 var prefab = info.Value.Prefab;
                 var clon = GameObject.Instantiate(prefab);
-                GameObject.Destroy(clon, 0.1f);
+                GameObject.Destroy(clon.gameObject, 0.1f);
             }
         }
 

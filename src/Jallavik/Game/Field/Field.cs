@@ -138,10 +138,9 @@ namespace Jallavik.Game.Field
             //エリアのID決定
             for (int nIndex = 0; nIndex < AreaNum; nIndex++)
             {
-                // The int overload of Range excludes maxNum and starts at 1, so with weights 5,3,2
-                // (sum 10) the roll is 1..9 and the last entry is picked only on a 10-wide band
-                // narrowed to 1.
-                int nRandomNum = UnityEngine.Random.Range(1, maxNum);
+                // The int overload of Range excludes its max, so the roll is 1..maxNum and each
+                // entry is picked on a band as wide as its weight.
+                int nRandomNum = UnityEngine.Random.Range(1, maxNum + 1);
                 int uintTemp = 0;
                 foreach (KeyValuePair<int, int> item in areaProbabilityPairDic)
                 {
