@@ -61,8 +61,9 @@ public class CheckBadgeSetter : BaseMonoBehaviour
 
     void DeleteInstance()
     {
-        SetInteractable(true);
         Destroy(badgeInstance);
+        badgeInstance = null;
+        SetInteractable(true);
     }
 
     /// <summary>
