@@ -62,7 +62,7 @@ namespace UnityEngine
 				case "jp.co.cyberagent.twitterforunity.MyTwitter.share":
 					string text = (string)args[0], image = (string)args[1], target = (string)args[2], success = (string)args[3], failure = (string)args[4];
 					bool found = File.Exists(image);
-					if (found) AndroidDevice.Tweets.Add((text, image));
+					if (found) { AndroidDevice.Tweets.Add((text, image)); Debug.Log("Twitter: posted \"" + text + "\" with " + image); }
 					Scheduler.Later(() => GameObject.Find(target)?.SendMessage(found ? success : failure, found ? "" : "image not found: " + image));
 					return null;
 			}

@@ -2,7 +2,8 @@
 // requests answer on a later frame, like the SDK. Login signs in unless FB.RefuseLogin is set
 // (for a test of the refused-login path); API("me/photos", POST, ...) posts the form's photo and
 // message (the post is logged with its id) and answers {"id":"<post id>"} in Text; a request
-// without login, without a photo or to another path answers an empty Text with an Error.
+// without login, without a photo (or an empty one) or to another path answers an empty Text with an
+// Error. A world reset (Scheduler.WorldReset) ends the login and the init.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -14,6 +15,11 @@ namespace Facebook
         public static bool RefuseLogin;
 
         static long _lastPostId = 100000000000000;
+
+        static FB()
+        {
+            Scheduler.WorldReset += () => IsInitialized = IsLoggedIn = RefuseLogin = false;
+        }
 
         public static bool IsInitialized { get; private set; }
 
@@ -75,7 +81,7 @@ namespace Facebook
                 {
                     result = new FBResult(string.Empty, "unsupported Graph request " + method + " " + query);
                 }
-                else if (formData == null || formData.binaryData.Count == 0)
+                else if (formData == null || formData.binaryData.Count == 0 || System.Linq.Enumerable.Any(formData.binaryData.Values, p => p.data.Length == 0))
                 {
                     result = new FBResult(string.Empty, "no photo in the request");
                 }

@@ -3,7 +3,8 @@
 // "capture per frame" frames (counted on the engine's frames); StopCapturing turns them into a
 // movie (frames, length, mic and volume settings). PresentLobiPost posts that movie (logged) and,
 // on a later frame, sends the registered dismissing notification {"result":1}, or {"result":0}
-// when there was no movie to post. PresentLobiPlay logs what its view would show.
+// when there was no movie to post. PresentLobiPlay logs what its view would show. A world reset
+// (Scheduler.WorldReset) drops the recording, the movie and the registered notification.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -43,6 +44,11 @@ namespace Kayac.Lobi.SDK
 
         static string _dismissObject;
         static string _dismissMethod;
+
+        static LobiRecBridge()
+        {
+            Scheduler.WorldReset += () => { _capturing = false; _movie = null; _posts = 0; _dismissObject = null; };
+        }
 
         public static bool IsSupported()
         {
