@@ -1,4 +1,4 @@
-// The player's commands: wait, tap, press, release, drag, key, slide, show, place (see README).
+// The player's commands: wait, tap, press, release, drag, key, type, slide, show, place (see README).
 using System;
 using System.Globalization;
 using System.IO;
@@ -29,6 +29,7 @@ namespace Player
 					case "release": Input.SetMouseButton(0, false); Scheduler.Step(); break;
 					case "drag": Drag(F(a[1]), F(a[2]), F(a[3]), F(a[4]), F(a[5])); break;
 					case "key": Key(a[1]); break;
+					case "type": Type(a[1], string.Join(" ", a.Skip(2))); break;
 					case "slide": Slide(string.Join(" ", a.Skip(1).Take(a.Length - 2)), F(a[a.Length - 1])); break;
 					case "show": Show(a.Length > 1 ? string.Join(" ", a.Skip(1)) : null); break;
 					case "place": Place(a[1], a.Length > 2 ? string.Join(" ", a.Skip(2)) : null); break;
@@ -89,6 +90,15 @@ namespace Player
 			Scheduler.Step();
 		}
 
+		/// <summary>Types TEXT into the active InputField named NAME (its text is replaced), then runs a frame.</summary>
+		void Type(string name, string text)
+		{
+			InputField field = UnityEngine.Object.FindObjectsOfType<InputField>().FirstOrDefault(f => Named(f.gameObject, name));
+			if (field == null) { _out.WriteLine("no active input field named " + name); return; }
+			field.text = text;
+			Scheduler.Step();
+		}
+
 		void Slide(string name, float value)
 		{
 			Slider slider = UnityEngine.Object.FindObjectsOfType<Slider>().FirstOrDefault(s => Named(s.gameObject, name));
@@ -117,6 +127,8 @@ namespace Player
 					case Text t: line += " text=\"" + t.text.Replace("\n", "\\n") + "\""; break;
 					case Image i: line += string.Format(CultureInfo.InvariantCulture, " image={0} fill={1:0.###}", i.sprite?.name ?? "-", i.fillAmount) + (i.enabled ? "" : " (off)"); break;
 					case Slider s: line += string.Format(CultureInfo.InvariantCulture, " slider={0:0.###}", s.value); break;
+					case InputField f: line += " input=\"" + f.text + "\""; break;
+					case RawImage r: line += " raw=" + (r.texture == null ? "-" : r.texture.width + "x" + r.texture.height) + " size=" + r.rectTransform.sizeDelta.x + "x" + r.rectTransform.sizeDelta.y; break;
 					case Toggle t: line += " toggle=" + (t.isOn ? "on" : "off"); break;
 					case Button b: line += !b.enabled ? " [button, off]" : b.interactable ? " [button]" : " [button, disabled]"; break;
 					case AudioSource s: line += string.Format(CultureInfo.InvariantCulture, " audio={0} volume={1:0.###}{2}{3}", s.clip?.name ?? "-", s.volume, s.isPlaying ? " playing" : "", s.lastOneShot != null ? " last-se=" + s.lastOneShot.name : ""); break;
