@@ -35,9 +35,7 @@ namespace Kayac.Lobi.SDK
         static int _capturePerFrame = 1;
 
         static bool _capturing;
-        static int _session;
-        static int _framesSeen;
-        static int _framesTaken;
+        static int _startFrame;
         static float _startTime;
         static Movie _movie;
         static int _posts;
@@ -95,26 +93,9 @@ namespace Kayac.Lobi.SDK
         {
             _capturing = true;
             _movie = null;
-            _framesSeen = 0;
-            _framesTaken = 0;
+            _startFrame = Time.frameCount;
             _startTime = Time.time;
-            int session = ++_session;
-            Scheduler.Later(() => CaptureFrame(session));
             Debug.Log("Lobi: recording started (a frame every " + _capturePerFrame + ")");
-        }
-
-        static void CaptureFrame(int session)
-        {
-            if (!_capturing || session != _session)
-            {
-                return;
-            }
-            if (_framesSeen % _capturePerFrame == 0)
-            {
-                _framesTaken++;
-            }
-            _framesSeen++;
-            Scheduler.Later(() => CaptureFrame(session));
         }
 
         public static void StopCapturing()
@@ -126,7 +107,7 @@ namespace Kayac.Lobi.SDK
             _capturing = false;
             _movie = new Movie
             {
-                Frames = _framesTaken,
+                Frames = (Time.frameCount - _startFrame + _capturePerFrame - 1) / _capturePerFrame,
                 Seconds = Time.time - _startTime,
                 Mic = _micEnabled,
                 MicVolume = _micVolume,
