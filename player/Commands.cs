@@ -97,7 +97,7 @@ namespace Player
 			Scheduler.Step();
 		}
 
-		/// <summary>Prints the active hierarchy (under NAME): names, texts, fills, values, positions.</summary>
+		/// <summary>Prints the active hierarchy (under NAME): names, texts, fills, alphas, values, positions, rotations.</summary>
 		public void Show(string name)
 		{
 			var roots = name == null
@@ -107,20 +107,24 @@ namespace Player
 			foreach (GameObject root in roots) Show(root, 0);
 		}
 
+		static string Alpha(Color c) => c.a < 1 ? string.Format(CultureInfo.InvariantCulture, " alpha={0:0.##}", c.a) : "";
+
 		void Show(GameObject go, int depth)
 		{
 			Vector3 p = go.transform.position;
-			string line = new string(' ', depth * 2) + go.name + string.Format(CultureInfo.InvariantCulture, " ({0:0.##}, {1:0.##})", p.x, p.y);
+			string line = new string(' ', depth * 2) + go.name + string.Format(CultureInfo.InvariantCulture, " ({0:0.##}, {1:0.##})", p.x, p.y)
+				+ (go.transform.eulerAngles.z != 0 ? string.Format(CultureInfo.InvariantCulture, " rot={0:0.#}", go.transform.eulerAngles.z) : "");
 			foreach (Component c in go.GetComponents<Component>())
 				switch (c)
 				{
 					case Text t: line += " text=\"" + t.text.Replace("\n", "\\n") + "\""; break;
-					case Image i: line += string.Format(CultureInfo.InvariantCulture, " image={0} fill={1:0.###}", i.sprite?.name ?? "-", i.fillAmount) + (i.enabled ? "" : " (off)"); break;
+					case Image i: line += string.Format(CultureInfo.InvariantCulture, " image={0} fill={1:0.###}", i.sprite?.name ?? "-", i.fillAmount) + Alpha(i.color) + (i.enabled ? "" : " (off)"); break;
+					case RawImage r: line += " raw-image" + (r.enabled ? "" : " (off)"); break;
 					case Slider s: line += string.Format(CultureInfo.InvariantCulture, " slider={0:0.###}", s.value); break;
 					case Toggle t: line += " toggle=" + (t.isOn ? "on" : "off"); break;
 					case Button b: line += !b.enabled ? " [button, off]" : b.interactable ? " [button]" : " [button, disabled]"; break;
 					case AudioSource s: line += string.Format(CultureInfo.InvariantCulture, " audio={0} volume={1:0.###}{2}{3}", s.clip?.name ?? "-", s.volume, s.isPlaying ? " playing" : "", s.lastOneShot != null ? " last-se=" + s.lastOneShot.name : ""); break;
-					case SpriteRenderer r: line += " sprite=" + (r.sprite?.name ?? "-"); break;
+					case SpriteRenderer r: line += " sprite=" + (r.sprite?.name ?? "-") + Alpha(r.color); break;
 				}
 			_out.WriteLine(line);
 			foreach (Transform child in go.transform)
