@@ -1,8 +1,10 @@
-// The result screen: a run's result handed over as the game does (GameRoot.GoResult), the panel, the
-// total score canvas, the record, the ranking and the ads; retry and back to the title; the rules.
+// The result screen: a run ended on a gimmick or at the goal, recording during the run; a run's result
+// handed over as the game does (GameRoot.GoResult), the panel, the total score canvas, the record, the
+// ranking and the ads; retry and back to the title; the rules.
 using System.Linq;
 using Jallavik.Data;
 using Jallavik.Game;
+using Jallavik.Game.Field;
 using Jallavik.GameResult;
 using Jallavik.Lobi;
 using Jallavik.Utils;
@@ -38,6 +40,106 @@ namespace Tests
 		static int Saved(string clazz, string property) => DataController.GetPropertyFromMasterData(clazz, property, 0);
 		static Button Retry => Panel("ButtonRetry(Clone)").GetComponent<Button>();
 		static void Tap(string name) => new Player.Commands(System.IO.TextWriter.Null).Tap(name);
+		static void Until(System.Func<bool> done) { for (int i = 0; !done(); i++) { Assert.True(i < 3600, "timed out"); Scheduler.Step(); } }
+
+		/// <summary>Title → recording setting → Play → the tutorial tapped; params "Class/Property=value" saved locally before.</summary>
+		static TestWorld Playing(string rec, params string[] param)
+		{
+			TestWorld world = AtTitle();
+			typeof(GameController).GetField("_isTutorialShow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+			foreach (string[] p in param.Select(p => p.Split('/', '='))) DataController.SavePropertyLocalData(p[0], p[1], p[2]);
+			Tap("Rec");
+			Tap(rec);
+			Tap("Play");
+			Until(() => GameObject.Find("TutorialImage") != null);
+			Tap("TutorialImage");
+			return world;
+		}
+
+		/// <summary>A gimmick of the course moved onto the player: the physics finds the touch.</summary>
+		static Gimmick HitAGimmick()
+		{
+			Gimmick hit = Object.FindObjectsOfType<Gimmick>().First();
+			hit.transform.position = GameController.Player.transform.position;
+			Scheduler.Step();
+			return hit;
+		}
+
+		[Fact]
+		public void GameOverOnAGimmickToResult()
+		{
+			using var world = Playing("RecOffButton", "GameController/HighScore=9999");
+			Scheduler.Run(2);
+			Transform player = GameController.Player.transform;
+			Vector3 at = player.position;
+			int overs = GameData.GetGameOverCount(), area = Field.Instance.GetCurrentAreaId();
+			int food = DataController.GetFoodIdxFromImagePath(HitAGimmick().name);
+			Assert.Equal(GameStatus.Pause, GameController.Status);
+			int score = GameController.Score;
+			Until(() => GameObject.Find("Ef_GameOver(Clone)") != null);
+			Transform effect = GameObject.Find("Ef_GameOver(Clone)").transform;
+			float rise = effect.position.y;
+			Scheduler.Run(0.5f);
+			Assert.Equal(overs + 1, GameData.GetGameOverCount());
+			Assert.True(player.eulerAngles.z != 0 && (player.position - at).magnitude > 1);   // spinning, flying off
+			Assert.True(effect.position.y > rise + 0.8f && effect.GetComponent<SpriteRenderer>().color.a is > 0 and < 1);
+			Assert.Equal("se_oh", LastSE());
+			LocalFoodData local = DataController.GetOneLocalFoodData(food);
+			Assert.Equal((1, System.DateTime.Today.ToString("yyyy/MM/dd")), (local.Count, local.Date));
+			Scheduler.Run(0.7f);
+			Assert.InRange(GameObject.Find("GameOverCanvas").GetComponent<Image>().color.a, 0.05f, 0.95f);
+			Until(() => GameObject.Find("GameResultRoot") != null);
+			Assert.Contains(world.Log, l => l.Text == "GoogleAnalytics: event category=Stage action=Miss label=area " + area);
+			Scheduler.Run(0.5f);
+			Assert.Equal((score.ToString("#,0"), "9,999", "failed", DataController.GetOneFoodData(food).Name),
+				(Text("ScoreText"), Text("HighScoreText"), Panel("ClearImage").GetComponent<Image>().sprite.name, Text("IkemenText(Clone)")));
+		}
+
+		[Fact]
+		public void ClearAtTheGoalToResult()
+		{
+			using var world = Playing("RecOffButton", "Field/AreaNum=1", "GameScore/UpScorePerTime=0");
+			foreach (Gimmick g in Object.FindObjectsOfType<Gimmick>()) Object.Destroy(g.gameObject);
+			GameTimeController.TimeScale = 4;
+			int clears = GameData.GetGameClearCount();
+			Until(() => Field.Instance.CurrentAreaNum > 1);   // the goal marker passed the top wall
+			Transform player = GameController.Player.transform;
+			float y = player.position.y;
+			Scheduler.Run(0.3f);
+			Assert.True(player.position.y < y - 1);   // the clear move
+			Scheduler.Run(0.75f);
+			Assert.Equal(0f, player.GetComponentInChildren<SpriteRenderer>().color.a);
+			Assert.Equal((GameStatus.Pause, 2000, "+2000"), (GameController.Status, GameController.Score, Text("ScoreText")));
+			Assert.NotNull(player.Find("Goal(Clone)"));
+			Assert.Contains(LastSE(), new[] { "se_goal1", "se_goal2" });
+			Scheduler.Run(1);
+			Assert.NotNull(GameObject.Find("UICanvas(Clone)/LightUp(Clone)"));
+			IkemenData ikemen = DataController.GetIkemenDataFromHighScore(GameController.Score);
+			Scheduler.Run(0.6f);
+			Assert.Equal(1, DataController.GetOneLocalIkemenData(ikemen.Id).GetCount);
+			Until(() => GameObject.Find("GameResultRoot") != null);
+			Assert.Equal(clears + 1, GameData.GetGameClearCount());
+			Assert.Contains(world.Log, l => l.Text == "GoogleAnalytics: event category=Stage action=Clear label=ikemen " + ikemen.Id);
+			Scheduler.Run(0.5f);
+			Assert.Equal(("clear", ikemen.Name), (Panel("ClearImage").GetComponent<Image>().sprite.name, Text("IkemenText(Clone)")));
+		}
+
+		[Theory]
+		[InlineData("CameraAndMicButton", true, "mic on (volume 1), game sound 0.5")]
+		[InlineData("RecOffButton", false, "mic off, game sound 1")]
+		public void RecordingDuringARun(string rec, bool wipe, string settings)
+		{
+			using var world = Playing(rec);
+			Assert.True(RecWrapper.IsRecoding());
+			Assert.Equal(wipe, GameObject.Find("UICanvas(Clone)/WipeFrame") != null);
+			if (wipe) Assert.False(GameObject.Find("WebCamera").GetComponent<RawImage>().enabled);   // no front camera
+			HitAGimmick();
+			Until(() => GameObject.Find("GameResultRoot") != null);
+			Assert.True(RecWrapper.IsRecoding());
+			Until(() => !RecWrapper.IsRecoding());
+			Assert.NotNull(GameObject.Find("TotalScoreCanvas(Clone)"));   // made right after the stop
+			Assert.Contains(world.Log, l => l.Text.StartsWith("Lobi: recording stopped") && l.Text.Contains(settings));
+		}
 
 		[Fact]
 		public void ClearedResultWithNewRecordAndRanking()
