@@ -112,7 +112,7 @@ namespace Player
 
 			GameObject player = Go("Player", root);
 			player.tag = "Player";
-			Add<Rigidbody2D>(player).gravityScale = 0;
+			Add<Rigidbody2D>(player);
 			Add<CircleCollider2D>(player);
 			Add<RigidPlayer>(player);
 			Add<PlayerDragger>(player);

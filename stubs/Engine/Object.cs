@@ -9,7 +9,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideAndDontSave = 61 }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
@@ -22,10 +21,9 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0, m_Type1;
 		public RequireComponent(Type t) { m_Type0 = t; }
 		public RequireComponent(Type t0, Type t1) { m_Type0 = t0; m_Type1 = t1; }
-		public RequireComponent(Type t0, Type t1, Type t2) { m_Type0 = t0; m_Type1 = t1; m_Type2 = t2; }
 	}
 
 	public class Object
@@ -34,7 +32,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool destroyed;
 		[NonSerialized] readonly int _id = ++_nextId;
 		[NonSerialized] string _name = "";
-		public HideFlags hideFlags { get; set; }
 
 		public virtual string name { get => _name; set => _name = value; }
 		public int GetInstanceID() => _id;
@@ -54,7 +51,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) => Destroy(obj, 0f);
 		public static void Destroy(Object obj, float t) { if (!IsNull(obj)) World.Destroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) World.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -123,7 +119,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type need in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+				foreach (Type need in new[] { r.m_Type0, r.m_Type1 })
 					if (need != null && GetComponent(need) == null) AddComponent(need);
 			if (type == typeof(RectTransform) && !(transform is RectTransform))
 			{
@@ -198,10 +194,6 @@ namespace UnityEngine
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (GameObject g in Hierarchy().Where(g => g.activeInHierarchy).ToList()) g.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-		}
 
 		/// <summary>By name, or by path "a/b" from a root; active objects only.</summary>
 		public static GameObject Find(string name)
@@ -219,9 +211,6 @@ namespace UnityEngine
 			}
 			return World.Objects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
 		}
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject FindGameObjectWithTag(string tag) => World.Objects.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-		public static GameObject[] FindGameObjectsWithTag(string tag) => World.Objects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 	}
 
 	public class Component : Object
@@ -242,7 +231,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
 		public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
 		public void SendMessage(string methodName, object value, SendMessageOptions options) => gameObject.SendMessage(methodName, value, options);
-		public void BroadcastMessage(string methodName, object value = null) => gameObject.BroadcastMessage(methodName, value);
 	}
 
 	public class Behaviour : Component
@@ -265,7 +253,6 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public static void print(object message) => Debug.Log(message);
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -292,13 +279,7 @@ namespace UnityEngine
 		public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, c => c.routine == routine);
 		public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, c => c == routine);
 		public void StopCoroutine(string methodName) => Coroutines.Stop(this, c => c.methodName == methodName);
-		public void StopAllCoroutines() => Coroutines.Stop(this, c => true);
 
-		public void Invoke(string methodName, float time) => World.Invoke(this, methodName, time, -1);
-		public void InvokeRepeating(string methodName, float time, float repeatRate) => World.Invoke(this, methodName, time, repeatRate);
-		public void CancelInvoke() => World.CancelInvoke(this, null);
-		public void CancelInvoke(string methodName) => World.CancelInvoke(this, methodName);
-		public bool IsInvoking(string methodName) => World.IsInvoking(this, methodName);
 	}
 
 	/// <summary>Finds and calls message methods by name: private or public, the most derived first.</summary>

@@ -8,13 +8,10 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode2D { Force, Impulse }
-
 	public struct LayerMask
 	{
 		static readonly string[] _layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Gimmick" };
 		public static int NameToLayer(string name) => Array.IndexOf(_layers, name);
-		public static string LayerToName(int layer) => layer >= 0 && layer < _layers.Length ? _layers[layer] : "";
 	}
 
 	public class Rigidbody2D : Component
@@ -22,23 +19,13 @@ namespace UnityEngine
 		Vector2 _force;
 		public Vector2 velocity { get; set; }
 		public float drag { get; set; }
-		public float mass { get; set; } = 1f;
-		public float gravityScale { get; set; } = 1f;
-		public bool isKinematic { get; set; }
-		public float angularVelocity { get; set; }
-		public void AddForce(Vector2 force) => AddForce(force, ForceMode2D.Force);
-		public void AddForce(Vector2 force, ForceMode2D mode)
-		{
-			if (mode == ForceMode2D.Impulse) velocity += force / mass; else _force += force;
-		}
+		public void AddForce(Vector2 force) => _force += force;
 		internal void Step(float dt)
 		{
-			if (isKinematic) { _force = Vector2.zero; return; }
-			velocity += _force / mass * dt;
+			velocity += _force * dt;
 			_force = Vector2.zero;
 			velocity *= 1f / (1f + dt * drag);
 			transform.position += (Vector3)(velocity * dt);
-			if (angularVelocity != 0) transform.Rotate(0, 0, angularVelocity * dt);
 		}
 	}
 

@@ -11,10 +11,8 @@ namespace UnityEngine
 	{
 		public virtual int width { get; set; } = 1;
 		public virtual int height { get; set; } = 1;
-		public FilterMode filterMode { get; set; }
 		public Vector2 texelSize => new Vector2(1f / width, 1f / height);
 	}
-	public enum FilterMode { Point, Bilinear, Trilinear }
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4 }
 
 	public class Texture2D : Texture
@@ -23,7 +21,6 @@ namespace UnityEngine
 		public Texture2D(int width, int height) { this.width = width; this.height = height; _pixels = new Color[width * height]; }
 		public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) _pixels[y * width + x] = c; }
-		public Color GetPixel(int x, int y) => _pixels[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)];
 		/// <summary>Nothing is drawn here: the screen reads as blank (white).</summary>
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
 		{
@@ -31,7 +28,6 @@ namespace UnityEngine
 				for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, Color.white);
 		}
 		public void Apply() { }
-		public byte[] EncodeToPNG() => Png.Blank(width, height);
 		public bool LoadImage(byte[] data)
 		{
 			if (data == null || data.Length < 24) return false;
@@ -87,7 +83,6 @@ namespace UnityEngine
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source) { color = source.color; mainTexture = source.mainTexture; shader = source.shader; name = source.name; }
 		public void SetTextureScale(string propertyName, Vector2 scale) => _textureScales[propertyName] = scale;
-		public Vector2 GetTextureScale(string propertyName) => _textureScales.TryGetValue(propertyName, out Vector2 s) ? s : Vector2.one;
 		public void SetPass(int pass) { }
 	}
 
@@ -95,17 +90,13 @@ namespace UnityEngine
 	{
 		Material _material, _shared = new Material();
 		public bool enabled { get; set; } = true;
-		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
 		/// <summary>Like Unity, the first read makes this renderer's own copy of the shared material.</summary>
 		public Material material
 		{
 			get => _material ??= new Material(_shared);
 			set => _material = value;
 		}
-		public Material sharedMaterial { get => _material ?? _shared; set { _shared = value; _material = null; } }
 		public virtual Bounds bounds => new Bounds(transform.position, transform.lossyScale);
-		public bool isVisible => enabled && gameObject.activeInHierarchy;
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -114,8 +105,6 @@ namespace UnityEngine
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 		public override Bounds bounds
 		{
 			get
@@ -151,14 +140,11 @@ namespace UnityEngine
 		public void Emit(int count) { particleCount += count; }
 	}
 
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
 	public class Camera : Behaviour
 	{
 		public bool orthographic { get; set; } = true;
 		public float orthographicSize { get; set; } = 5f;
 		public Color backgroundColor { get; set; } = Color.black;
-		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.SolidColor;
 		public float depth { get; set; }
 		/// <summary>The viewport within the screen, 0..1 on each side.</summary>
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
@@ -181,8 +167,6 @@ namespace UnityEngine
 			var local = new Vector3(((p.x - px.x) / px.width * 2 - 1) * halfW, ((p.y - px.y) / px.height * 2 - 1) * halfH, p.z);
 			return transform.position + transform.rotation * local;
 		}
-		public Vector3 ViewportToWorldPoint(Vector3 p) =>
-			ScreenToWorldPoint(new Vector3(pixelRect.x + p.x * pixelRect.width, pixelRect.y + p.y * pixelRect.height, p.z));
 	}
 
 	/// <summary>Immediate-mode drawing: the calls are accepted, nothing is drawn.</summary>
@@ -197,7 +181,6 @@ namespace UnityEngine
 		public static void End() { }
 		public static void Color(Color c) { }
 		public static void Vertex(Vector3 v) { vertexCount++; }
-		public static void Vertex3(float x, float y, float z) { vertexCount++; }
 	}
 
 	public static class GUI
@@ -217,7 +200,6 @@ namespace UnityEngine
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool playOnAwake { get; set; }
 		public bool isPlaying { get; private set; }
 		public AudioClip lastOneShot { get; private set; }

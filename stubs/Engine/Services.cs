@@ -31,7 +31,6 @@ namespace UnityEngine
 		public static float realtimeSinceStartup => unscaledTime;
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 
 		internal static void Advance()
 		{
@@ -51,7 +50,6 @@ namespace UnityEngine
 		public static void Log(object message) => Write(LogType.Log, message);
 		public static void LogWarning(object message) => Write(LogType.Warning, message);
 		public static void LogError(object message) => Write(LogType.Error, message);
-		public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
 		public static void LogException(Exception e) =>
 			Application.Report(e.GetType().FullName + ": " + e.Message, e.StackTrace ?? "", LogType.Exception);
 		static void Write(LogType type, object message) => Application.Report(message == null ? "Null" : message.ToString(), "", type);
@@ -66,7 +64,6 @@ namespace UnityEngine
 		internal static void Report(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
 
 		public static RuntimePlatform platform => RuntimePlatform.Android;
-		public static bool isMobilePlatform => true;
 		public static int targetFrameRate { get; set; } = -1;
 		public static string version => Settings.Version;
 		public static string loadedLevelName { get; internal set; } = "";
@@ -98,8 +95,6 @@ namespace UnityEngine
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
 			File.WriteAllBytes(path, Png.Blank(Screen.width, Screen.height));
 		}
-
-		public static void Quit() => Debug.Log("Application.Quit");
 	}
 
 	public class AsyncOperation : YieldInstruction
@@ -114,7 +109,6 @@ namespace UnityEngine
 	{
 		public static int width { get; set; } = 720;
 		public static int height { get; set; } = 1280;
-		public static float dpi => 320f;
 	}
 
 	public enum KeyCode { None = 0, Space = 32, A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Escape = 27 }
@@ -123,14 +117,12 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly bool[] _held = new bool[3], _down = new bool[3], _up = new bool[3];
-		static readonly HashSet<KeyCode> _keys = new HashSet<KeyCode>(), _keysDown = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> _keys = new HashSet<KeyCode>();
 		public static Vector3 mousePosition { get; set; }
 
-		public static bool GetMouseButton(int button) => _held[button];
 		public static bool GetMouseButtonDown(int button) => _down[button];
 		public static bool GetMouseButtonUp(int button) => _up[button];
 		public static bool GetKey(KeyCode key) => _keys.Contains(key);
-		public static bool GetKeyDown(KeyCode key) => _keysDown.Contains(key);
 
 		public static void SetMouseButton(int button, bool held)
 		{
@@ -140,12 +132,12 @@ namespace UnityEngine
 		}
 		public static void SetKey(KeyCode key, bool held)
 		{
-			if (held && _keys.Add(key)) _keysDown.Add(key);
+			if (held) _keys.Add(key);
 			if (!held) _keys.Remove(key);
 		}
 		internal static void EndFrame()
 		{
-			Array.Clear(_down, 0, 3); Array.Clear(_up, 0, 3); _keysDown.Clear();
+			Array.Clear(_down, 0, 3); Array.Clear(_up, 0, 3);
 		}
 		internal static void Reset() { EndFrame(); Array.Clear(_held, 0, 3); _keys.Clear(); mousePosition = Vector3.zero; }
 	}
@@ -153,11 +145,11 @@ namespace UnityEngine
 	/// <summary>Kept in DataFolder/PlayerPrefs.json; read on first use, written by Save.</summary>
 	public static class PlayerPrefs
 	{
-		static Dictionary<string, JsonElement> _values;
+		static Dictionary<string, string> _values;
 		static string _loadedFrom;
 		static string FilePath => Path.Combine(Settings.DataFolder, "PlayerPrefs.json");
 
-		static Dictionary<string, JsonElement> Values
+		static Dictionary<string, string> Values
 		{
 			get
 			{
@@ -165,8 +157,8 @@ namespace UnityEngine
 				{
 					_loadedFrom = FilePath;
 					_values = File.Exists(FilePath)
-						? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath))
-						: new Dictionary<string, JsonElement>();
+						? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath))
+						: new Dictionary<string, string>();
 				}
 				return _values;
 			}
@@ -174,16 +166,8 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) => Values.ContainsKey(key);
 		public static void DeleteKey(string key) => Values.Remove(key);
-		public static void DeleteAll() => Values.Clear();
-		public static void SetString(string key, string value) => Values[key] = JsonSerializer.SerializeToElement(value);
-		public static void SetInt(string key, int value) => Values[key] = JsonSerializer.SerializeToElement(value);
-		public static void SetFloat(string key, float value) => Values[key] = JsonSerializer.SerializeToElement(value);
-		public static string GetString(string key, string defaultValue = "") =>
-			Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
-		public static int GetInt(string key, int defaultValue = 0) =>
-			Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out int i) ? i : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0f) =>
-			Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : defaultValue;
+		public static void SetString(string key, string value) => Values[key] = value;
+		public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out string v) ? v : defaultValue;
 		public static void Save()
 		{
 			Directory.CreateDirectory(Settings.DataFolder);

@@ -31,9 +31,6 @@ namespace UnityEngine
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
-		public int GetSiblingIndex() => _parent == null ? 0 : _parent.children.IndexOf(this);
-		public void SetAsLastSibling() { if (_parent != null) { _parent.children.Remove(this); _parent.children.Add(this); } }
-		public void SetAsFirstSibling() { if (_parent != null) { _parent.children.Remove(this); _parent.children.Insert(0, this); } }
 
 		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -117,16 +114,12 @@ namespace UnityEngine
 			return t;
 		}
 		public Transform FindChild(string path) => Find(path);
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t._parent) if (t == p) return true; return false; }
 	}
 
 	public class RectTransform : Transform
 	{
-		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
-		public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
 		public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
 	}
 }

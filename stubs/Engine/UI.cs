@@ -15,8 +15,6 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		protected readonly List<Delegate> listeners = new List<Delegate>();
-		public void RemoveAllListeners() => listeners.Clear();
-		public int GetListenerCount() => listeners.Count;
 		protected void Call(params object[] args)
 		{
 			foreach (Delegate d in listeners.ToList())
@@ -42,7 +40,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) => listeners.Add(call);
-		public void RemoveListener(UnityAction call) => listeners.Remove(call);
 		public void Invoke() => Call();
 	}
 
@@ -50,7 +47,6 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-		public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
 		public void Invoke(T0 arg0) => Call(arg0);
 	}
 }
@@ -62,13 +58,9 @@ namespace UnityEngine
 		bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera);
 	}
 
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
 	public class Canvas : Behaviour
 	{
-		public RenderMode renderMode { get; set; }
 		public Camera worldCamera { get; set; }
-		public int sortingOrder { get; set; }
 	}
 }
 
@@ -79,7 +71,6 @@ namespace UnityEngine.UI
 	public abstract class Graphic : UIBehaviour
 	{
 		public Color color { get; set; } = Color.white;
-		public bool raycastTarget { get; set; } = true;
 		public Material material { get; set; }
 		public RectTransform rectTransform => transform as RectTransform;
 	}
@@ -89,7 +80,6 @@ namespace UnityEngine.UI
 	public class Text : MaskableGraphic
 	{
 		public string text { get; set; } = "";
-		public int fontSize { get; set; } = 14;
 	}
 
 	public class Image : MaskableGraphic
@@ -98,7 +88,6 @@ namespace UnityEngine.UI
 		public Sprite sprite { get; set; }
 		public Type type { get; set; }
 		public float fillAmount { get; set; } = 1f;
-		public bool preserveAspect { get; set; }
 	}
 
 	public class RawImage : MaskableGraphic
@@ -116,7 +105,6 @@ namespace UnityEngine.UI
 		public enum Transition { None, ColorTint, SpriteSwap, Animation }
 		public bool interactable { get; set; } = true;
 		public Transition transition { get; set; } = Transition.ColorTint;
-		public Graphic targetGraphic { get; set; }
 		public bool IsInteractable() => interactable && isActiveAndEnabled;
 	}
 
@@ -144,15 +132,13 @@ namespace UnityEngine.UI
 	{
 		[Serializable] public class SliderEvent : UnityEvent<float> { }
 		float _value;
-		public float minValue { get; set; }
-		public float maxValue { get; set; } = 1f;
 		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 		public float value
 		{
 			get => _value;
 			set
 			{
-				float v = Mathf.Clamp(value, minValue, maxValue);
+				float v = Mathf.Clamp01(value);
 				if (v == _value) return;
 				_value = v;
 				onValueChanged.Invoke(v);

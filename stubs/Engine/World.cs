@@ -1,5 +1,5 @@
 // Stand-in for the Unity player loop: simulated frames of 1/60 s, the lifecycle messages (Awake,
-// OnEnable, Start, Update, LateUpdate, OnPostRender, OnGUI, OnDisable, OnDestroy), coroutines, Invoke,
+// OnEnable, Start, Update, LateUpdate, OnPostRender, OnGUI, OnDisable, OnDestroy), coroutines,
 // delayed Destroy and scene loading. `Scheduler` is the handle that the start program and tests use.
 using System;
 using System.Collections;
@@ -52,7 +52,7 @@ namespace UnityEngine
 			WorldReset?.Invoke();
 			Physics2D.Reset(); AndroidDevice.Gallery.Clear(); AndroidDevice.Tweets.Clear();
 			foreach (GameObject go in World.Objects.ToList()) { go.destroyed = true; go.components.ForEach(c => c.destroyed = true); }
-			World.Objects.Clear(); World.Later.Clear(); World.Invokes.Clear(); World.PendingDestroy.Clear();
+			World.Objects.Clear(); World.Later.Clear(); World.PendingDestroy.Clear();
 			World.PendingLoads.Clear(); World.Scenes.Clear(); Coroutines.All.Clear(); Resources.Registry.Clear();
 			Time.Reset(); Input.Reset(); Application.loadedLevelName = "";
 		}
@@ -62,7 +62,6 @@ namespace UnityEngine
 	{
 		public static readonly List<GameObject> Objects = new List<GameObject>();
 		public static readonly List<(int frame, Action action)> Later = new List<(int, Action)>();
-		public static readonly List<Invocation> Invokes = new List<Invocation>();
 		public static readonly List<(Object obj, float due)> PendingDestroy = new List<(Object, float)>();
 		public static readonly List<(AsyncOperation op, string scene, bool additive, int frame)> PendingLoads = new List<(AsyncOperation, string, bool, int)>();
 		public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
@@ -157,17 +156,10 @@ namespace UnityEngine
 			{
 				if (b.enableCalled) { b.enableCalled = false; Messages.Call(b, "OnDisable"); }
 				if (b.awoken) Messages.Call(b, "OnDestroy");
-				if (b is MonoBehaviour m) { Coroutines.Stop(m, x => true); CancelInvoke(m, null); }
+				if (b is MonoBehaviour m) Coroutines.Stop(m, x => true);
 			}
 			c.destroyed = true;
 		}
-
-		public class Invocation { public MonoBehaviour target; public string method; public float due, repeat; }
-		public static void Invoke(MonoBehaviour target, string method, float time, float repeat) =>
-			Invokes.Add(new Invocation { target = target, method = method, due = Time.time + time, repeat = repeat });
-		public static void CancelInvoke(MonoBehaviour target, string method) =>
-			Invokes.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
-		public static bool IsInvoking(MonoBehaviour target, string method) => Invokes.Any(i => i.target == (object)target && i.method == method);
 
 		public static void ActivateScene(string name, bool additive)
 		{
@@ -215,13 +207,6 @@ namespace UnityEngine
 			}
 			Physics2D.Simulate(Time.deltaTime);
 			Each("Update");
-			foreach (Invocation i in Invokes.Where(i => i.due <= Time.time).ToList())
-			{
-				if (i.target.destroyed || !i.target.gameObject.activeInHierarchy) { Invokes.Remove(i); continue; }
-				if (i.repeat > 0) i.due += i.repeat; else Invokes.Remove(i);
-				MethodInfo m = Messages.Find(i.target.GetType(), i.method);
-				if (m != null) Messages.Invoke(i.target, m);
-			}
 			Coroutines.Resume(false);
 			Each("LateUpdate");
 			Each("OnPostRender", b => b.GetComponent<Camera>() is Camera c && c.enabled);
