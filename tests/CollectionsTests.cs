@@ -87,7 +87,7 @@ namespace Tests
 		public void IkemenDetailsSwipeShareAndBack()
 		{
 			using var world = new TestWorld();
-			Open(world);
+			Open(world, setup: () => LocalIkemenModel.IncGetCount(3));
 			Transform details = Find("DetailsCanvas(Clone)");
 			Assert.False(details.gameObject.activeSelf);
 			string shot = Path.Combine(Application.persistentDataPath, "../../../../DCIM/screenshot.png");
@@ -100,11 +100,15 @@ namespace Tests
 			Scheduler.Step();
 			Assert.True(File.Exists(shot));   // a frame later
 
+			// A swipe passes over the placeholder 2 to the collected 3, and stops at either end.
 			var commands = new Player.Commands(TextWriter.Null);
-			commands.Run("drag 300 600 360 600 0.2");
-			commands.Run("drag 360 600 320 600 0.2");   // 40 px: no swipe
-			commands.Run("drag 320 600 200 600 0.2");
-			Assert.Equal(new[] { "Move Right", "Move Left" }, world.Log.Select(l => l.Text).Where(t => t.StartsWith("Move ")));
+			string Shows(string drag) { File.Delete(shot); commands.Run(drag); Scheduler.Step(); return Text(popup, "Name") + (File.Exists(shot) ? " shot" : ""); }
+			Assert.Equal("あっさり塩イケ麺", Shows("drag 300 600 360 600 0.2"));
+			Assert.Equal("あっさり塩イケ麺", Shows("drag 360 600 320 600 0.2"));   // 40 px: no swipe
+			Assert.Equal("味噌イケ麺 shot", Shows("drag 320 600 200 600 0.2"));
+			Assert.Equal(("ikemen_03", "YYYBBBBB"), (Sprite(details, "DetailContents/MainImage"), Shown(popup.GetComponentInChildren<Stars>())));
+			Assert.Equal("味噌イケ麺", Shows("drag 320 600 200 600 0.2"));
+			Assert.Equal("あっさり塩イケ麺 shot", Shows("drag 200 600 400 600 0.2"));
 
 			Commands.Tap("ButtonShareImage(Clone)");
 			Scheduler.Step();
@@ -116,22 +120,29 @@ namespace Tests
 
 			Commands.Tap("ButtonBack");
 			Assert.False(details.gameObject.activeSelf);
-			commands.Run("drag 300 600 400 600 0.2");   // closed: no swipe
-			Assert.Equal(2, world.Log.Count(l => l.Text.StartsWith("Move ")));
+			commands.Run("drag 400 600 200 600 0.2");   // closed: no swipe
+			Assert.Equal("あっさり塩イケ麺", Text(popup, "Name"));
 		}
 
 		[Fact]
 		public void FoodDetailsHaveNoStars()
 		{
 			using var world = new TestWorld();
-			Open(world);
+			Open(world, setup: () => LocalFoodModel.IncOneData(3));
 			Commands.Tap("IkemenItem(Clone)");
 			Commands.Tap("ButtonBack");
+			Scheduler.Step();
+			string shot = Path.Combine(Application.persistentDataPath, "../../../../DCIM/screenshot.png");
+			File.Delete(shot);
 			Commands.Tap("TabCenter");
 			Commands.Tap("FoodItem(Clone)");
 			Transform details = Find("DetailsCanvas(Clone)"), popup = details.Find("DetailContents/BottomPopup");
 			Assert.Equal(("マヨ麺", "マヨネーズたっぷり、こってり濃厚", "2 回", DateTime.Today.ToString("yyyy/MM/dd"), "ra-men_01", "--------"),
 				(Text(popup, "Name"), Text(popup, "Subtitle"), Text(popup, "EatCountText"), Text(popup, "DateText"), Sprite(details, "DetailContents/MainImage"), Shown(popup.GetComponentInChildren<Stars>(true))));
+			Scheduler.Step();
+			Assert.True(File.Exists(shot));   // the food's own screenshot, a frame later
+			new Player.Commands(TextWriter.Null).Run("drag 400 600 200 600 0.2");
+			Assert.Equal(("いなご麺", "1 回"), (Text(popup, "Name"), Text(popup, "EatCountText")));
 		}
 
 		[Fact]

@@ -30,6 +30,7 @@ namespace UnityEngine
 		public Transform root { get { Transform t = this; while (t._parent != null) t = t._parent; return t; } }
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
+		public int GetSiblingIndex() => _parent == null ? 0 : _parent.children.IndexOf(this);
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
 		public void SetParent(Transform p) => SetParent(p, true);

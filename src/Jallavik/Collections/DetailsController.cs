@@ -35,9 +35,14 @@ namespace Jallavik.Collections
         /// </summary>
         float _moveThreshold = 50f;
         Vector3 _tappedPosition = Vector3.zero;
+        /// <summary>
+        /// The list item whose details are showing; a swipe moves to its collected neighbours.
+        /// </summary>
+        GameObject _item;
 
         public void OnClickedDetailsIkemenItem(Object obj)
         {
+            _item = obj as GameObject;
             SetDetailsIkemenInfo(obj);
             _detailCanvas.SetActive(true);
             // The screenshot waits a frame, so the newly activated canvas has been drawn at least
@@ -47,8 +52,10 @@ namespace Jallavik.Collections
 
         public void OnClickedDetailsFoodItem(Object obj)
         {
+            _item = obj as GameObject;
             SetDetailsFoodInfo(obj);
             _detailCanvas.SetActive(true);
+            StartCoroutine(ScreenShot());
         }
 
         public void OnClickedDetailsFoodItem()
@@ -182,14 +189,46 @@ namespace Jallavik.Collections
             }
         }
 
+        /// <summary>
+        /// The finger moving left shows the next collected item of the list.
+        /// </summary>
         private void MoveLeft()
         {
-            Debug.Log("Move Left");
+            MoveTo(1);
         }
 
         private void MoveRight()
         {
-            Debug.Log("Move Right");
+            MoveTo(-1);
+        }
+
+        /// <summary>
+        /// Steps through the list past the placeholders; at either end nothing changes.
+        /// </summary>
+        private void MoveTo(int step)
+        {
+            Transform list = _item.transform.parent;
+            for (int i = _item.transform.GetSiblingIndex() + step; i >= 0 && i < list.childCount; i += step)
+            {
+                GameObject item = list.GetChild(i).gameObject;
+                IkemenItem ikemen = item.GetComponent<IkemenItem>();
+                FoodItem food = item.GetComponent<FoodItem>();
+                if (ikemen != null && DataController.GetOneLocalIkemenData(ikemen.Id).GetCount > 0)
+                {
+                    SetDetailsIkemenInfo(item);
+                }
+                else if (food != null && DataController.GetOneLocalFoodData(food.Id).Count > 0)
+                {
+                    SetDetailsFoodInfo(item);
+                }
+                else
+                {
+                    continue;
+                }
+                _item = item;
+                StartCoroutine(ScreenShot());
+                return;
+            }
         }
     }
 }
