@@ -32,11 +32,11 @@ namespace Player
 					case "type": Type(a[1], string.Join(" ", a.Skip(2))); break;
 					case "slide": Slide(string.Join(" ", a.Skip(1).Take(a.Length - 2)), F(a[a.Length - 1])); break;
 					case "show": Show(a.Length > 1 ? string.Join(" ", a.Skip(1)) : null); break;
-					case "place": Place(a[1], a.Length > 2 ? string.Join(" ", a.Skip(2)) : null); break;
+					case "place": Place(a[1], string.Join(" ", a.Skip(2).Where(x => !x.Contains('='))), a.Skip(2).Where(x => x.Contains('=')).ToArray()); break;
 					default: _out.WriteLine("unknown command: " + a[0]); break;
 				}
 			}
-			catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
+			catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException || e is InvalidCastException)
 			{
 				_out.WriteLine("bad arguments: " + line);
 			}
@@ -80,13 +80,24 @@ namespace Player
 			Input.SetKey(key, false);
 		}
 
-		/// <summary>Puts a debug component (MusicTest, StarsTest, Cube, ...) on the named object, or on a new one.</summary>
-		void Place(string type, string name)
+		/// <summary>
+		/// Puts a debug component (MusicTest, StarsTest, Cube, ...) on the named object, or on a new one, with what a
+		/// scene's inspector gives it before its Awake: the links below and the public fields given as FIELD=VALUE.
+		/// </summary>
+		void Place(string type, string name, string[] values)
 		{
 			Type t = typeof(SceneController).Assembly.GetTypes().FirstOrDefault(x => x.Name == type && typeof(Component).IsAssignableFrom(x));
-			GameObject go = name == null ? new GameObject(type) : UnityEngine.Object.FindObjectsOfType<Transform>().Select(x => x.gameObject).FirstOrDefault(g => Named(g, name));
-			if (t == null || go == null) { _out.WriteLine("cannot place " + type + (name == null ? "" : " on " + name)); return; }
-			go.AddComponent(t);
+			GameObject go = name == "" ? null : UnityEngine.Object.FindObjectsOfType<Transform>().Select(x => x.gameObject).FirstOrDefault(g => Named(g, name));
+			if (t == null || (go == null && name != "")) { _out.WriteLine("cannot place " + type + (name == "" ? "" : " on " + name)); return; }
+			var fields = values.Select(v => v.Split('=', 2)).Select(v => (Field: t.GetField(v[0]) ?? throw new ArgumentException(v[0]), Text: v[1]))
+				.Select(f => (f.Field, Value: f.Field.FieldType.IsEnum ? Enum.Parse(f.Field.FieldType, f.Text, true) : Convert.ChangeType(f.Text, f.Field.FieldType, CultureInfo.InvariantCulture))).ToList();
+			Scheduler.AddComponent(go ?? new GameObject(type), t, c =>
+			{
+				if (c is StarsTest s) s.s = go != null ? go.GetComponent<Stars>() : UnityEngine.Object.FindObjectOfType<Stars>();
+				if (c is ColliderVisualizer) Build.Set(c, "_mockCollierCirclePrefab", Scenes.MockCircle);
+				if (c is WireColliderVisualizer w) w.mat = new Material();
+				fields.ForEach(f => f.Field.SetValue(c, f.Value));
+			});
 			Scheduler.Step();
 		}
 
@@ -136,6 +147,7 @@ namespace Player
 					case Button b: line += !b.enabled ? " [button, off]" : b.interactable ? " [button]" : " [button, disabled]"; break;
 					case AudioSource s: line += string.Format(CultureInfo.InvariantCulture, " audio={0} volume={1:0.###}{2}{3}", s.clip?.name ?? "-", s.volume, s.isPlaying ? " playing" : "", s.lastOneShot != null ? " last-se=" + s.lastOneShot.name : ""); break;
 					case SpriteRenderer r: line += " sprite=" + (r.sprite?.name ?? "-") + Alpha(r.color); break;
+					case WireColliderVisualizer: line += " gl-vertices=" + GL.vertexCount; break;
 				}
 			_out.WriteLine(line);
 			foreach (Transform child in go.transform)

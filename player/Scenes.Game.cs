@@ -11,6 +11,9 @@ namespace Player
 {
 	static partial class Scenes
 	{
+		/// <summary>The mock collider circle sprite that ChargeCircle gets, and `place ColliderVisualizer` too.</summary>
+		internal static SpriteRenderer MockCircle;
+
 		static GameObject SpriteGo(string name, string sprite, Transform parent = null)
 		{
 			GameObject go = Go(name, parent);
@@ -62,6 +65,7 @@ namespace Player
 			GameObject field = Scheduler.Prefab(() => { GameObject f = Go("Field"); Add<Field>(f, "_goalPrefab", goal); return f; });
 			GameObject uiCanvas = Scheduler.Prefab(UICanvas);
 			GameObject mock = Scheduler.Prefab(() => SpriteGo("MockCircle", "Game/circle_area"));
+			MockCircle = mock.GetComponent<SpriteRenderer>();
 			GameObject light = Scheduler.Prefab(() => SpriteGo("LightCircle", "Game/circle_light"));
 			Scheduler.RegisterScene("Game", () => Game(field, uiCanvas, goal, worldCanvas, lightUp, mock, light));
 		}

@@ -222,14 +222,17 @@ namespace Tests
 			Assert.Equal(0.72f, wall.transform.localScale.y, 4);
 			Assert.Equal(size - 0.36f, wall.transform.position.y, 4);
 
-			// Debug helpers placed: the collider circle on the player, the wire lines on the camera, a cube, a button's hit box.
-			GameObject player = PlayerAt.gameObject, circle = Scheduler.Prefab(() => { var c = new GameObject("ColliderCircle"); c.AddComponent<SpriteRenderer>(); return c; });
-			player.SetActive(false);
-			typeof(ColliderVisualizer).GetField("_mockCollierCirclePrefab", Private).SetValue(player.AddComponent<ColliderVisualizer>(), circle.GetComponent<SpriteRenderer>());
-			player.SetActive(true);
-			Assert.Equal(0.4625f, player.transform.Find("ColliderCircle(Clone)").localScale.x, 4);
-			camera.gameObject.AddComponent<WireColliderVisualizer>().mat = new Material();
+			// Debug helpers placed as the player places them: the collider circle on the player, the wire lines on
+			// the camera, stars set by key Q, a cube; then a button's hit box.
+			var commands = new Player.Commands(TextWriter.Null);
+			commands.Run("place ColliderVisualizer Player");
+			Assert.Equal(0.4625f, PlayerAt.Cast<Transform>().Last(c => c.name == "MockCircle(Clone)").localScale.x, 4);   // beside ChargeCircle's
 			Spawn("GimmickNothing", 0, 20).transform.SetParent(Field.Instance.transform);
+			commands.Run("place WireColliderVisualizer Main Camera");
+			Stars stars = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Collections/IkemenItem")).GetComponentInChildren<Stars>();
+			commands.Run("place StarsTest count=3 mode=BlackOnly");
+			commands.Run("key Q");
+			Assert.Equal((true, true, false), (world.Log.Any(l => l.Text == "set---count:3    mode:BlackOnly"), stars.transform.Find("BlackStar3").gameObject.activeSelf, stars.transform.Find("BlackStar4").gameObject.activeSelf));
 			GameObject cube = new GameObject("Cube");
 			cube.AddComponent<Cube>();
 			Scheduler.Run(0.5f);

@@ -33,6 +33,14 @@ namespace UnityEngine
 			try { return build(); } finally { World.BuildingAsset = false; }
 		}
 
+		/// <summary>Adds a component whose fields `inspect` sets before its Awake, as a scene's inspector does.</summary>
+		public static Component AddComponent(GameObject go, Type type, Action<Component> inspect)
+		{
+			Component added = World.Build(() => { Component c = go.AddComponent(type); inspect(c); return c; });
+			if (go.activeInHierarchy) foreach (Component c in go.components.ToList()) World.Activate(c as Behaviour);
+			return added;
+		}
+
 		/// <summary>Loads a scene at once, as the player does with its first scene.</summary>
 		public static void LoadScene(string name) => World.ActivateScene(name, false);
 
