@@ -82,6 +82,10 @@ namespace Tests
 			Assert.Equal(0.28f, bgm.volume, 3);
 			sound.PlayBGM(Bgm.Title);
 			Assert.Equal(0.7f, bgm.volume);
+			sound.BGMHalfDown();
+			sound.SetBGMVolume(0.8f);   // a volume set ends the half-down
+			sound.PlayBGM(Bgm.Game);
+			Assert.Equal(0.8f, bgm.volume);
 		}
 
 		[Fact]

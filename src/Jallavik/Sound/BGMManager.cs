@@ -82,6 +82,8 @@ namespace Jallavik.Sound
 
 		public void SetVolume( float vol )
 		{
+			// A volume set by the user ends a pending half-down, so the next Play keeps it.
+			isTempChange_ = false;
 			beforeVolume_ = audioSource_.volume;
 			audioSource_.volume = vol;
 			nowVolume_ = vol;
