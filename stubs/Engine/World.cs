@@ -34,12 +34,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>Adds a component whose fields `inspect` sets before its Awake, as a scene's inspector does.</summary>
-		public static Component AddComponent(GameObject go, Type type, Action<Component> inspect)
-		{
-			Component added = World.Build(() => { Component c = go.AddComponent(type); inspect(c); return c; });
-			if (go.activeInHierarchy) foreach (Component c in go.components.ToList()) World.Activate(c as Behaviour);
-			return added;
-		}
+		public static void AddComponent(GameObject go, Type type, Action<Component> inspect) =>
+			World.Build<object>(() => { inspect(go.AddComponent(type)); return null; });
 
 		/// <summary>Loads a scene at once, as the player does with its first scene.</summary>
 		public static void LoadScene(string name) => World.ActivateScene(name, false);
@@ -117,7 +113,7 @@ namespace UnityEngine
 					if (wasActive) Deactivate(c as Behaviour); else if (g.activeInHierarchy) Activate(c as Behaviour);
 		}
 
-		/// <summary>Objects made inside get their Awake and OnEnable only once all of them exist.</summary>
+		/// <summary>Components made inside get their Awake and OnEnable only once all of them exist.</summary>
 		public static T Build<T>(Func<T> build)
 		{
 			int firstId = new Object().GetInstanceID();
@@ -125,9 +121,8 @@ namespace UnityEngine
 			T result;
 			try { result = build(); } finally { _suspend--; }
 			if (_suspend == 0)
-				foreach (GameObject g in Objects.Where(o => o.GetInstanceID() > firstId).ToList())
-					if (g.activeInHierarchy)
-						foreach (Component c in g.components.ToList()) if (g.activeInHierarchy) Activate(c as Behaviour);
+				foreach (GameObject g in Objects.ToList())
+					foreach (Component c in g.components.Where(c => c.GetInstanceID() > firstId).ToList()) if (g.activeInHierarchy) Activate(c as Behaviour);
 			return result;
 		}
 
