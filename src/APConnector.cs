@@ -14,6 +14,7 @@ public class APConnector : MonoBehaviour
     const int spot = 1;
     AdstirVideoReward videoReward;
     private bool _isReady = false;
+    private bool _isReloading = false;
     static bool nextSceneGo = false;
     static APConnector _instance;
     private int InsentiveScore { get; set; }
@@ -79,6 +80,7 @@ public class APConnector : MonoBehaviour
     {
         Debug.Log("動画広告 Loaded.");
         _isReady = true;
+        _isReloading = false;
         gameObject.SetActive(true);
     }
 
@@ -87,6 +89,11 @@ public class APConnector : MonoBehaviour
         Debug.Log("動画広告 Failed to load.");
         _isReady = false;
         gameObject.SetActive(true);
+        // Load's hiding of this object ended ReloadVideo, so a failed retry starts it again.
+        if (_isReloading)
+        {
+            StartCoroutine("ReloadVideo");
+        }
     }
 
     public void OnComplete(int spot)
@@ -118,6 +125,7 @@ public class APConnector : MonoBehaviour
     /// </summary>
     IEnumerator ReloadVideo()
     {
+        _isReloading = true;
         while (!_isReady)
         {
             yield return new WaitForSeconds(5f);

@@ -38,9 +38,9 @@ public class LightUp : MonoBehaviour
         while (elapsedRatio < 1f)
         {
             elapsedRatio = (Time.time - startTime) / _effectTime;
-            // Grows linearly from zero to 12× the original scale. The ratio isn't clamped, so the
-            // last frame can go slightly past 12×.
-            transform.localScale = defaultScale * MAX_SCALE_WEIGHT * elapsedRatio;
+            // Grows linearly from zero to 12× the original scale; the last frame's ratio is
+            // clamped, so it ends at 12×.
+            transform.localScale = defaultScale * MAX_SCALE_WEIGHT * Mathf.Min(1f, elapsedRatio);
             yield return null;
         }
     }

@@ -11,11 +11,12 @@ public class ResultLight : MonoBehaviour
     private float _rotateSpeed = 10.0f;
 
     /// <summary>
-    /// The light shows only after a cleared stage. Destroy takes effect at the end of the frame.
+    /// The light shows only after a cleared stage, or also after a failed one when
+    /// _isActiveOnFailed is set. Destroy takes effect at the end of the frame.
     /// </summary>
     private void Start()
     {
-        if (!GameResultRoot.IsCleared)
+        if (!GameResultRoot.IsCleared && !_isActiveOnFailed)
         {
             GameObject.Destroy(gameObject);
         }

@@ -32,8 +32,12 @@ public class WireColliderVisualizer : MonoBehaviour
 
 		foreach(PolygonCollider2D poly in polys)
 		{
-			foreach(var vec in poly.points)
+			// GL.LINES draws each pair of vertices as one segment, so each edge gives its two ends,
+			// the last one back to the first point.
+			Vector2[] points = poly.points;
+			for(int i = 0; i < points.Length * 2; i++)
 			{
+				var vec = points[(i + 1) / 2 % points.Length];
 				var screenVec = Camera.main.WorldToScreenPoint(poly.transform.position + new Vector3(vec.x, vec.y));
 				// GL.LoadOrtho uses 0 to 1 coordinates, so screen pixels are divided by the screen
 				// size.

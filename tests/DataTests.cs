@@ -160,6 +160,14 @@ namespace Tests
 			LoadMaster(); LocalFoodModel.SetData(); LocalIkemenModel.SetData();
 			Assert.Equal((2, "2015/01/02"), (LocalFoodModel.GetOneData(4).Count, LocalFoodModel.GetOneData(4).Date));
 			Assert.Equal((2, "2015/01/02"), (LocalIkemenModel.GetOneData(3).GetCount, LocalIkemenModel.GetOneData(3).Date));
+
+			// a download whose lists drop ids: only the new lists are read back
+			var update = (Dictionary<string, object>)MiniJSON.Json.Deserialize(
+				$"{{\"user-title\":[{Rec(2, 0)},{Rec(6, 100)}],\"ikemen\":[{Rec(3, 100)},{Rec(7, 200)}],\"food\":[{Rec(4, 0)},{Rec(5, 0)}]}}");
+			FoodModel.SetData(update); UserTitleModel.SetData(update); IkemenModel.SetData(update);
+			Assert.Equal(new[] { 2, 6 }, UserTitleModel.GetAllUserTitleData().Select(d => d.Id));
+			Assert.Equal(new[] { 3, 7 }, IkemenModel.GetAllIkemenData().Select(d => d.Id));
+			Assert.Equal(new[] { 4, 5 }, FoodModel.GetAllFoodData().Select(d => d.Id));
 		}
 	}
 }

@@ -236,7 +236,7 @@ namespace Tests
 			GameObject cube = new GameObject("Cube");
 			cube.AddComponent<Cube>();
 			Scheduler.Run(0.5f);
-			Assert.Equal(4, GL.vertexCount);
+			Assert.Equal(8, GL.vertexCount);   // the gimmick's four edges, two ends each
 			Assert.Equal(30f, cube.transform.localEulerAngles.z, 2);
 			var button = new GameObject("Button", typeof(RectTransform)).AddComponent<ButtonRaycastFilter>();
 			button.transform.position = new Vector3(1, 2);
@@ -323,6 +323,47 @@ namespace Tests
 			for (int i = 0; i < 300; i++) { Scheduler.Step(); seen.Add(motion.transform.position[axis]); }
 			Assert.Equal(min, seen.Min(), 1);
 			Assert.Equal(max, seen.Max(), 1);
+		}
+
+		[Fact]
+		public void OnceMotionMovesItsOwnWidthOnce()
+		{
+			using var world = Play("MotionVerticalOnce/MoveWidth=4", "MotionHorizontalOnce/MoveWidth=2");
+			NoGimmicks();
+			GimmickMotion motion = Spawn("GimmickVerticalOnce", 3, PlayerAt.position.y + 1);   // level with the player: it shakes, then goes up
+			Vector3 from = motion.transform.position;
+			Scheduler.Run(5);
+			Vector3 moved = motion.transform.position - from;
+			Assert.Equal(4f, moved.y - moved.x, 1);   // the shake moves both axes alike
+		}
+
+		[Fact]
+		public void DebugAreaRunsItsOneStageToTheGoal()
+		{
+			using var world = new TestWorld();
+			world.StartGame();
+			typeof(GameController).GetField("_isTutorialShow", Private).SetValue(null, false);
+			Until(() => GameObject.Find("Play") != null);
+			DataController.SavePropertyLocalData("Field", "DebugAreaID", "2");
+			// The sprite's mesh lists its corners in no outline order; the collider's path goes round them.
+			Sprite sprite = Resources.Load<Sprite>("Textures/Sugomen/" + AreaData.Create(DataController.GetAllAreaHeaders()[1]).ImagePath);
+			Vector2[] mesh = sprite.vertices;
+			sprite.vertices = new[] { new Vector2(-0.5f, 0.5f), new Vector2(0.5f, -0.5f), new Vector2(-0.5f, -0.5f), new Vector2(0.5f, 0.5f) };
+			Cmd.Tap("Play");
+			Until(() => GameObject.Find("TutorialImage") != null);
+			Cmd.Tap("TutorialImage");
+			sprite.vertices = mesh;
+			Gimmick[] gimmicks = Object.FindObjectsOfType<Gimmick>();
+			Assert.Equal(4, gimmicks.Length);
+			Assert.All(gimmicks, g => Assert.Equal(new[] { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) },
+				g.GetComponent<PolygonCollider2D>().points));
+
+			NoGimmicks();
+			GameTimeController.TimeScale = 4;
+			Until(() => Text("AreaProgress") == "1/1", 30);
+			Assert.Equal("くさやの干物通り", Text("StageName"));
+			Until(() => GameObject.Find("GameResultRoot") != null, 60);
+			Assert.Contains(world.Log, l => l.Text == "Game clear");
 		}
 
 		[Fact]

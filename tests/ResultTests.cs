@@ -1,6 +1,7 @@
 // The result screen: a run ended on a gimmick or at the goal, recording during the run; a run's result
 // handed over as the game does (GameRoot.GoResult), the panel, the total score canvas, the record, the
 // ranking and the ads; retry and back to the title; the rules.
+using System.Collections.Generic;
 using System.Linq;
 using Jallavik.Data;
 using Jallavik.Game;
@@ -122,6 +123,17 @@ namespace Tests
 			Assert.Contains(world.Log, l => l.Text == "GoogleAnalytics: event category=Stage action=Clear label=ikemen " + ikemen.Id);
 			Scheduler.Run(0.5f);
 			Assert.Equal(("clear", ikemen.Name), (Panel("ClearImage").GetComponent<Image>().sprite.name, Text("IkemenText(Clone)")));
+		}
+
+		[Fact]
+		public void ClearWithNoIkemenDataStillGoesToTheResult()
+		{
+			using var world = Playing("RecOffButton", "Field/AreaNum=1");
+			IkemenModel.SetData(new Dictionary<string, object> { ["ikemen"] = new List<object>() });
+			foreach (Gimmick g in Object.FindObjectsOfType<Gimmick>()) Object.Destroy(g.gameObject);
+			GameTimeController.TimeScale = 4;
+			Until(() => GameObject.Find("GameResultRoot") != null);
+			Assert.Contains(world.Log, l => l.Text == "GoogleAnalytics: event category=Stage action=Clear label=ikemen 0");
 		}
 
 		[Theory]
@@ -258,8 +270,8 @@ namespace Tests
 
 		[Theory]
 		[InlineData(2000, 14000, 4, 1f / 15, true)]      // three level-ups, ending inside level 4
-		[InlineData(45000, 10000, 6, 1f, false)]         // up to the last level: the bar stays full
-		[InlineData(60000, 100, 6, 1f, false)]           // already at the last level
+		[InlineData(45000, 10000, 6, 1f, true)]          // up to the last level: the bar stays full
+		[InlineData(60000, 100, 6, 1f, true)]            // already at the last level
 		public void ProgressBarPassesAcrossLevelUps(int total, int add, int level, float fill, bool finished)
 		{
 			using var world = AtTitle();

@@ -86,6 +86,12 @@ namespace Tests
 			sound.SetBGMVolume(0.8f);   // a volume set ends the half-down
 			sound.PlayBGM(Bgm.Game);
 			Assert.Equal(0.8f, bgm.volume);
+
+			sound.BGMFadeOut();   // no next track: the music stops at its volume, and may fade in again
+			Scheduler.Run(1);
+			Assert.Equal((false, 0.8f), (bgm.isPlaying, bgm.volume));
+			sound.BGMFadeIn(Bgm.Game, 0.5f);
+			Assert.True(bgm.isPlaying);
 		}
 
 		[Fact]

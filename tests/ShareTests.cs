@@ -185,6 +185,15 @@ namespace Tests
 			Scheduler.Run(5.1f);   // the next ad loads; hiding the button meanwhile took its badge
 			Assert.Equal(2, world.Log.Count(l => l.Text == "動画広告 Loaded."));
 			Assert.Equal((false, true), (Badged("ButtonCM(Clone)"), cm.interactable));
+
+			// a reload that fails tries again 5 s later
+			cm.Press();
+			AdstirVideoReward.Init("MEDIA-PLACEHOLDER", new int[0]);   // loads fail meanwhile
+			Scheduler.Run(5.2f);
+			Assert.Equal(1, world.Log.Count(l => l.Text == "動画広告 Failed to load."));
+			AdstirVideoReward.Init("MEDIA-PLACEHOLDER", new[] { 1 });
+			Scheduler.Run(5.2f);
+			Assert.Equal(3, world.Log.Count(l => l.Text == "動画広告 Loaded."));
 		}
 
 		[Fact]

@@ -71,6 +71,29 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ForcedUpdateWithAnEmptyMasterGoesOnWithStoredData()
+		{
+			using var world = AtTitle();
+			TestWorld.Restart();
+			string cwd = Environment.CurrentDirectory, json = Path.Combine(world.Folder, "served", "data", "json");
+			Directory.CreateDirectory(json);
+			File.WriteAllText(Path.Combine(json, "game-version.json"), "{\"version\":[{\"version\":\"1.0.0\",\"force_update_flag\":\"true\"}]}");
+			File.WriteAllText(Path.Combine(json, "game-master.json"), "");   // the master download answers nothing
+			Environment.CurrentDirectory = Path.GetDirectoryName(Path.GetDirectoryName(json));
+			try
+			{
+				using (Player.GameWorld.Start(true))
+				{
+					Scheduler.Run(2);
+					Assert.True(Logged(world, "GET MASTER DATA FLAG : True") && Logged(world, "Loading Error"));
+					Assert.Equal("Title", Application.loadedLevelName);
+					Assert.Equal("Lv1.麺見習い", Text("UserTitle"));   // from the master data stored before
+				}
+			}
+			finally { Environment.CurrentDirectory = cwd; }
+		}
+
+		[Fact]
 		public void TitleTextsAndRank()
 		{
 			using var world = AtTitle();
@@ -222,8 +245,10 @@ namespace Tests
 		[Fact]
 		public void ConvertCompareInteger()
 		{
-			Assert.Equal((123, 1001, 123), (VersionGetter.ConvertCompareInteger("1.2.3"), VersionGetter.ConvertCompareInteger("10.0.1"), VersionGetter.ConvertCompareInteger("1.2.3.4")));
-			Assert.Throws<IndexOutOfRangeException>(() => VersionGetter.ConvertCompareInteger("1.2"));
+			Assert.Equal((1002003, 1002003, 1002000), (VersionGetter.ConvertCompareInteger("1.2.3"), VersionGetter.ConvertCompareInteger("1.2.3.4"), VersionGetter.ConvertCompareInteger("1.2")));
+			// a later version gives a larger number, two-digit parts too
+			Assert.True(VersionGetter.ConvertCompareInteger("1.10.0") > VersionGetter.ConvertCompareInteger("1.9.9"));
+			Assert.True(VersionGetter.ConvertCompareInteger("10.0.1") > VersionGetter.ConvertCompareInteger("9.9.9"));
 		}
 
 		[Fact]

@@ -87,6 +87,8 @@ namespace Jallavik.Data
                 else
                 {
                     Debug.LogError("Loading Error");
+                    // Goes on with the data stored before, as when the version check gets no answer.
+                    callback();
                 }
             });
         }

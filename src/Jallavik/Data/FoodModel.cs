@@ -111,9 +111,12 @@ namespace Jallavik.Data
 		 */
 		public static void SetData (Dictionary<string, object> jsonDictionary)
 		{
-			// Overwrites records for the ids received and resets the count to that list's size.
-			// Stored ids missing from the list keep their old entries.
+			// Replaces the stored records with the ids received and resets the count to that
+			// list's size. Records of ids missing from the list go, so the id scan skips them.
 			int foodCount = 0;
+			for (int oldId = 1; oldId <= 10000; oldId++) {
+				PlayerPrefs.DeleteKey (GetOneDataKey (oldId));
+			}
 
 			foreach (object food in jsonDictionary["food"] as List<object>) {
 				Dictionary<string, object> dic = food as Dictionary<string, object>;

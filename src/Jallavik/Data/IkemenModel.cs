@@ -111,7 +111,11 @@ namespace Jallavik.Data
 		{
 			int ikemenCount = 0;
 			
-			// Replaces records for the ids received and sets the count to this list's length.
+			// Replaces the stored records with the ids received and sets the count to this list's
+			// length. Records of ids missing from the list go, so the id scan skips them.
+			for (int oldId = 1; oldId <= 10000; oldId++) {
+				PlayerPrefs.DeleteKey (GetOneDataKey (oldId));
+			}
 			foreach (object food in jsonDictionary["ikemen"] as List<object>) {
 				Dictionary<string, object> dic = food as Dictionary<string, object>;
 				

@@ -196,8 +196,9 @@ namespace Jallavik.Data
 
 			// The date is set only on the first unlock and is never changed after that.
 			if (count == 0) {
-				// The date is written as yyyy/MM/dd in the device's local time.
-				date = DateTime.Today.ToString ("yyyy/MM/dd");
+				// The date is written as yyyy/MM/dd in the device's local time, with slashes in any
+				// culture.
+				date = DateTime.Today.ToString ("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture);
 			}
 
 			string dataStr = (count + 1) + "," + date;

@@ -131,7 +131,7 @@ namespace Jallavik.Data{
 			int getCount = localIkemenData.GetCount;
 			string date = localIkemenData.Date;
 			if (getCount == 0) {
-				date = DateTime.Today.ToString("yyyy/MM/dd");
+				date = DateTime.Today.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture);
 			}
 
 			string data = (getCount + 1).ToString () + "," + date;

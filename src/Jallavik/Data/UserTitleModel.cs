@@ -70,6 +70,11 @@ namespace Jallavik.Data{
 		public static void SetData(Dictionary<string, object> jsonDictionary)
 		{
             int count = 0;
+            // Records of ids missing from this list go, so the id scan skips them.
+            for (int oldId = 1; oldId <= 10000; oldId++)
+            {
+                PlayerPrefs.DeleteKey(GetOneDataKey(oldId));
+            }
             foreach (var data in jsonDictionary["user-title"] as List<object>)
             {
                 var jsonData = data as Dictionary<string, object>;

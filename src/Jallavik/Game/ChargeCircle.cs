@@ -465,22 +465,23 @@ namespace Jallavik.Game
         {
             var startTime = GameTimeController.Time;
             float elapsedRatio = (GameTimeController.Time - startTime) / time;
-            Material material = circle.material;
-            Color originColor = material.color;
+            // The ring's own colour fades, as AreaColorTo does; its material would be copied for
+            // each ring and never freed.
+            Color originColor = circle.color;
 
             while (elapsedRatio < 1f)
             {
-                // Unity's null check catches a material destroyed along with its ring, such as a
-                // ring removed by its own tween before the fade finished.
-                if (material == null)
+                // Unity's null check catches a ring removed by its own tween before the fade
+                // finished.
+                if (circle == null)
                 {
                     yield break;
                 }
 
                 elapsedRatio = (GameTimeController.Time - startTime) / time;
-                Color col = material.color;
+                Color col = circle.color;
                 col.a = (1f - elapsedRatio) * originColor.a;
-                material.color = col;
+                circle.color = col;
                 yield return null;
             }
         }

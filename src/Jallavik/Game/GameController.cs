@@ -354,10 +354,10 @@ namespace Jallavik.Game {
 		public static void GoResult() {
 			if (IsCleared)
 			{
-				// Assumes an ikemen exists for the score whenever the stage is cleared, because Id
-				// is read without a null check.
+				// With no ikemen data at all, the clear is sent with ikemen 0.
+				IkemenData ikemenData = DataController.GetIkemenDataFromHighScore(Score);
 				GoogleAnalyticsConnector.SendEventOnClearStage(
-					DataController.GetIkemenDataFromHighScore(Score).Id);
+					ikemenData != null ? ikemenData.Id : 0);
 			}
 			else
 			{

@@ -266,9 +266,10 @@ namespace Jallavik.Game
 			// at -14.5.
 			Vector3 pos = new Vector3 (targetPosition.x - this.transform.localPosition.x, -14.5f, this.transform.localPosition.z);
 
-			// Reuses the trick flag to block dragging and new tricks for the rest of the effect;
-			// it is never reset here.
+			// Blocks dragging and new tricks for the rest of the effect; neither flag is reset
+			// here, and the clear flag holds even when a running trick resets the trick flag.
 			_isExecTrickAction= true;
+			isExcutingClearEffect_ = true;
 
 			// boltのエフェクト
 			iTweenForGame.MoveTo(this.gameObject, 

@@ -76,12 +76,12 @@ namespace Jallavik.Game
 			Vector2 size = webcamTexture.texelSize;
 			Debug.Log ("size : " + size);
 
-			// Center-crops to a square: for texel size 0.01 by 0.02, min is 0.01, uv size is 1 by
-			// 0.5 at offset 0 by 0.25.
-			float vMax = Mathf.Min(size.x, size.y);
+			// Center-crops to a square: texel sizes are inverse pixel sizes, so for texel size 0.01
+			// by 0.02 (100 by 50 pixels), max is 0.02, uv size is 0.5 by 1 at offset 0.25 by 0.
+			float vMax = Mathf.Max(size.x, size.y);
 
-			float uvX = vMax / size.x;
-			float uvY = vMax / size.y;
+			float uvX = size.x / vMax;
+			float uvY = size.y / vMax;
 
 			Vector2 uvSize = new Vector2( uvX, uvY );
 			Vector2 uvPos = new Vector2( (1 - uvX ) / 2f, ( 1 - uvY ) / 2f );

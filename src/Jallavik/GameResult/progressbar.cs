@@ -37,10 +37,11 @@ namespace Jallavik.GameResult
             // シーンにいたら開始する
             TotalScoreRoot totalScoreRoot = transform.root.GetComponent<TotalScoreRoot>();
 
-            // At max level there is no range to animate, so the bar is shown full.
+            // At max level there is no range to animate, so the bar is shown full and finished.
             if (totalScoreRoot.NextLevelData == null)
             {
                 image_.fillAmount = 1;
+                totalScoreRoot.IsFinishedProgressBarAnimation = true;
                 return;
             }
 
@@ -52,7 +53,7 @@ namespace Jallavik.GameResult
 
             Debug.Log(maxScoreInCurrentLevel + " " +  targetPoint + " " + offsetScore);
 
-            totalScoreRoot.IsLevelUp = (totalScoreRoot.NextLevelData.Point <= maxScoreInCurrentLevel) && (DataController.GetNextLevelData(totalScoreRoot.NextLevelData.Point) != null);
+            totalScoreRoot.IsLevelUp = (maxScoreInCurrentLevel <= offsetScore + targetPoint) && (DataController.GetNextLevelData(totalScoreRoot.NextLevelData.Point) != null);
             RecursiveExecuteProgressBar(offsetScore + targetPoint, offsetScore, totalScoreRoot);
         }
 
@@ -82,11 +83,15 @@ namespace Jallavik.GameResult
                         // so the bar starts from empty.
                         RecursiveExecuteProgressBar(totalScoreRoot.AdditionalScore + totalScoreRoot.OffsetScore, maxScoreInCurrentLevel, totalScoreRoot);
                     }
+                    else
+                    {
+                        // The last level reached: no further pass.
+                        totalScoreRoot.IsFinishedProgressBarAnimation = true;
+                    }
                 }
                 else
                 {
-                    // Set only when a pass ends below the cap. Ending on the last level leaves it
-                    // false.
+                    // Set when a pass ends below the cap.
                     totalScoreRoot.IsFinishedProgressBarAnimation = true;
                 }
             });

@@ -128,12 +128,18 @@ namespace Jallavik.Sound
 				yield return null;
 			}
 
-			// Volume is restored before the next track starts, so it plays at the pre-fade level.
+			// Volume is restored before the next track starts, so it plays at the pre-fade level;
+			// with no next track the music stops.
 			audioSource_.volume = before;
 
 			if (nextBgm != BgmConst.None) 
 			{
 				Play (nextBgm);
+			}
+			else
+			{
+				Stop ();
+				nowBgm_ = BgmConst.None;
 			}
 		}
 
@@ -169,7 +175,9 @@ namespace Jallavik.Sound
 
 		public void BGMHalfDown()
 		{
-			// Keeps the pre-duck volume so the next Play restores it; 0.4 of 1.0 gives 0.4.
+			// Keeps the pre-duck volume so the next Play restores it; 0.4 of 1.0 gives 0.4. A
+			// second call before that Play changes nothing.
+			if (isTempChange_) return;
 			isTempChange_ = true;
 
 			beforeVolume_ = audioSource_.volume;

@@ -45,13 +45,17 @@ namespace Jallavik.Utils {
 		}
 
 		/// <summary>
-		/// Joins the first three dot-separated parts: 1.2.3 becomes 123.
+		/// Joins the first three dot-separated parts, three digits each, a missing part as 0:
+		/// 1.2.3 becomes 1002003, so a later version gives a larger number.
 		/// </summary>
 		public static int ConvertCompareInteger(string bundleVersion){
 			char[] splitter = { '.' };
 			string[] vArray = bundleVersion.Split (splitter);
-			string v = vArray[0] + vArray[1] + vArray[2];
-			return int.Parse (v);
+			int v = 0;
+			for (int i = 0; i < 3; i++) {
+				v = v * 1000 + (i < vArray.Length ? int.Parse (vArray[i]) : 0);
+			}
+			return v;
 		}
 	}
 }

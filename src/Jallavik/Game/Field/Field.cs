@@ -65,6 +65,9 @@ namespace Jallavik.Game.Field
 
             // Must run before CreateStage, which lays out only what is in _areaList.
             CreateAreaList();
+            // The count follows the stages loaded: one with a debug ID, fewer when the master data
+            // has fewer, so the names, the progress and the goal match the course.
+            AreaNum = _areaList.Count;
             CreateStage();
         }
         
@@ -280,8 +283,10 @@ namespace Jallavik.Game.Field
                 instance.name = imagePath;
                 PolygonCollider2D col = instance.gameObject.AddComponent<PolygonCollider2D>();
                 // Sprite vertices are in local space, so the trigger follows the sprite's shape at
-                // the object's scale.
-                col.points = gimmickSprite.vertices;
+                // the object's scale. They are mesh vertices in no outline order: sorted by their
+                // angle around the sprite's centre they make the path.
+                Vector2 centre = gimmickSprite.bounds.center;
+                col.points = gimmickSprite.vertices.OrderBy(v => Mathf.Atan2(v.y - centre.y, v.x - centre.x)).ToArray();
                 col.isTrigger = true;
             }
             else

@@ -139,13 +139,11 @@ namespace Jallavik.Game.Field
             // 
             if (strMoveWidth.Equals("normal"))
             {
-                // The normal and short widths are read under MotionHorizontalOnce's master data
-                // key, while long uses this class's key.
-                MoveWidth = Data.DataController.GetPropertyFromMasterData<float>(typeof(MotionHorizontalOnce), () => MoveWidth, 2f);
+                MoveWidth = Data.DataController.GetPropertyFromMasterData<float>(typeof(MotionVerticalOnce), () => MoveWidth, 2f);
             }
             else if (strMoveWidth.Equals("short"))
             {
-                MoveWidth = Data.DataController.GetPropertyFromMasterData<float>(typeof(MotionHorizontalOnce), () => MoveWidthShort, 1f);
+                MoveWidth = Data.DataController.GetPropertyFromMasterData<float>(typeof(MotionVerticalOnce), () => MoveWidthShort, 1f);
             }
             else
             {
