@@ -2,13 +2,13 @@ using UnityEngine;
 using System.Collections;
 using Jallavik.GameResult;
 
-[RequireComponent (typeof(Faaa))]
+[RequireComponent (typeof(LightRange))]
 public class LightDown : MonoBehaviour {
 
-	Faaa _faaa;
+	LightRange _lightRange;
 
 	void Awake () {
-		_faaa = GetComponent<Faaa> ();
+		_lightRange = GetComponent<LightRange> ();
 	}
 
 	void Start () {
@@ -18,7 +18,7 @@ public class LightDown : MonoBehaviour {
 			Destroy (gameObject);
 		}
 
-		_faaa.SetRange (1f);
+		_lightRange.SetRange (1f);
 		StartCoroutine (ExecLightDown ());
 	}
 
@@ -30,11 +30,11 @@ public class LightDown : MonoBehaviour {
 		float startTime = Time.time;
 		float elapsedRatio = 0f;
 		while (elapsedRatio < 1f) {
-			_faaa.SetRange (1 - elapsedRatio);
+			_lightRange.SetRange (1 - elapsedRatio);
 			elapsedRatio = (Time.time - startTime) / 0.5f;
 			yield return null;
 		}
-		_faaa.SetRange (0f);
+		_lightRange.SetRange (0f);
 		Destroy (gameObject);
 	}
 }

@@ -8,7 +8,7 @@ public class LightDown2 : MonoBehaviour
 {
     const float MAX_SCALE_WEIGHT = 12f;
 
-    Image _faaa;
+    Image _image;
     Vector3 defaultScale;
 
     float _effectTime = 0.5f;
@@ -39,7 +39,7 @@ public class LightDown2 : MonoBehaviour
             return;
         }
 
-        _faaa = GetComponent<Image>();
+        _image = GetComponent<Image>();
         // Starts at 12× so the effect shrinks from full size.
         transform.localScale *= MAX_SCALE_WEIGHT;
     }

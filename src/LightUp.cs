@@ -6,7 +6,7 @@ using UnityEngine.UI;
 public class LightUp : MonoBehaviour
 {
     const float MAX_SCALE_WEIGHT = 12f;
-    Image _faaa;
+    Image _image;
 
     float _effectTime;
 
@@ -20,7 +20,7 @@ public class LightUp : MonoBehaviour
 
     void Awake()
     {
-        _faaa = GetComponent<Image>();
+        _image = GetComponent<Image>();
     }
 
     void Start()

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 [RequireComponent(typeof(RawImage))]
-public class Faaa : MonoBehaviour {
+public class LightRange : MonoBehaviour {
 
 	const float FADE_RATIO = 0.3f;
 
