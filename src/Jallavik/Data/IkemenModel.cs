@@ -116,8 +116,8 @@ namespace Jallavik.Data
 			for (int oldId = 1; oldId <= 10000; oldId++) {
 				PlayerPrefs.DeleteKey (GetOneDataKey (oldId));
 			}
-			foreach (object food in jsonDictionary["ikemen"] as List<object>) {
-				Dictionary<string, object> dic = food as Dictionary<string, object>;
+			foreach (object ikemen in jsonDictionary["ikemen"] as List<object>) {
+				Dictionary<string, object> dic = ikemen as Dictionary<string, object>;
 				
 				int id = Convert.ToInt32 (dic ["id"]);
 				

@@ -9,8 +9,8 @@ namespace Jallavik.Data{
 	/// </summary>
 	public class LocalIkemenModel
 	{
-		private const string LOCAL_FOOD_DATA_KEY = "LOCAL_IKEMEN_DATA_KEY_";
-		private const string LOCAL_FOOD_DATA_COUNT_KEY = "LOCAL_IKEMEN_DATA_COUNT_KEY_";
+		private const string LOCAL_IKEMEN_DATA_KEY = "LOCAL_IKEMEN_DATA_KEY_";
+		private const string LOCAL_IKEMEN_DATA_COUNT_KEY = "LOCAL_IKEMEN_DATA_COUNT_KEY_";
 
 
 		static LocalIkemenModel mInstance;
@@ -53,10 +53,10 @@ namespace Jallavik.Data{
 			return int.Parse(ModelUtility.DecryptValue (v));
 		}
 		private static string GetOneDataKey(int id){
-			return ModelUtility.EncryptKey (LOCAL_FOOD_DATA_KEY + Convert.ToString (id));
+			return ModelUtility.EncryptKey (LOCAL_IKEMEN_DATA_KEY + Convert.ToString (id));
 		}
 		private static string GetDataCountKey(){
-			return ModelUtility.EncryptKey(LOCAL_FOOD_DATA_COUNT_KEY);
+			return ModelUtility.EncryptKey(LOCAL_IKEMEN_DATA_COUNT_KEY);
 		}
 		public static bool IsExist(int id){
 			string key = GetOneDataKey (id);

@@ -32,15 +32,15 @@ namespace Jallavik.Data{
 
         // PlayerPrefsに保存
         public static void SetMapTipData(Dictionary<string, object> jsonDictionary){
-            List<long> strIdList = new List<long>();
+            List<long> idList = new List<long>();
             // AREACondition
             foreach (var area in jsonDictionary["area-condition"] as List<object>){
                 var areaCond = area as Dictionary<string, object>;
                 long id = Convert.ToInt64(areaCond["id"]);
                 SetPlayerPrefsHeaders(id, areaCond);
-                strIdList.Add(id);
+                idList.Add(id);
             }
-            SetPlayerPrefsIds(strIdList);
+            SetPlayerPrefsIds(idList);
 
             // AREA
             foreach (var area in jsonDictionary["area"] as List<object>){

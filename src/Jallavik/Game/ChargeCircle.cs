@@ -173,9 +173,8 @@ namespace Jallavik.Game
         private int GetEffectBonusStars(int level)
         {
             // The key ends in the enum name, for example NumEffectBonusStarsTwo.
-            string nameBool = "NumEffectBonusStars" + (Level)level;
-            int strs = DataController.GetPropertyFromMasterData<int>("ChargeCircle", nameBool, 5);
-            return strs;
+            string propertyName = "NumEffectBonusStars" + (Level)level;
+            return DataController.GetPropertyFromMasterData<int>("ChargeCircle", propertyName, 5);
         }
 
         private void ExecBonus(int level)
@@ -337,11 +336,11 @@ namespace Jallavik.Game
 
         private Color GetColor(bool isCircle, int level)
         {
-            string str = isCircle ? "Circle" : "Area";
-            string nameBool = str + "Color" + (Level)level;
-            string strs = DataController.GetPropertyFromMasterData<string>("ChargeCircle", nameBool, string.Empty);
+            string prefix = isCircle ? "Circle" : "Area";
+            string propertyName = prefix + "Color" + (Level)level;
+            string colorText = DataController.GetPropertyFromMasterData<string>("ChargeCircle", propertyName, string.Empty);
 
-            if (strs == null || strs.Equals(string.Empty))
+            if (colorText == null || colorText.Equals(string.Empty))
             {
                 // With no master colour, the colour blends from white to red as level goes from 0
                 // to 3, at half alpha; level -1 is passed as t = -0.33, which Lerp clamps to
@@ -352,7 +351,7 @@ namespace Jallavik.Game
             }
             else
             {
-                return DataPaser.ParseColor(strs);
+                return DataPaser.ParseColor(colorText);
             }
         }
 

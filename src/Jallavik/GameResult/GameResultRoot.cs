@@ -148,10 +148,10 @@ namespace Jallavik.GameResult
 
         public static void OnClickedReTryButton()
         {
-            var titleButton = SingletonMonoBehaviour<GameResultRoot>.Instance.transform.Find(reTryButtonPath_).gameObject;
-            if (titleButton != null)
+            var retryButton = SingletonMonoBehaviour<GameResultRoot>.Instance.transform.Find(reTryButtonPath_).gameObject;
+            if (retryButton != null)
             {
-                titleButton.GetComponent<Button>().enabled = false;
+                retryButton.GetComponent<Button>().enabled = false;
             }
             SingletonMonoBehaviour<GameResultRoot>.Instance._destinationScene = SceneController.Scene.Game;
             MoveScene();

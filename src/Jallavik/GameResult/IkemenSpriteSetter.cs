@@ -32,8 +32,8 @@ namespace Jallavik.GameResult
                 var path = DataController.GetOneIkemenData(data.Id).FilePath;
                 // Loaded from Resources/Textures/Ikemen/<FilePath>; a missing file assigns a null
                 // sprite.
-                Sprite nSp = Resources.Load<Sprite>("Textures/Ikemen/" + path);
-                GetComponent<Image>().sprite = nSp;
+                Sprite sprite = Resources.Load<Sprite>("Textures/Ikemen/" + path);
+                GetComponent<Image>().sprite = sprite;
             }
         }
 

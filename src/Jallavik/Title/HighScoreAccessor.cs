@@ -13,9 +13,9 @@ namespace Jallavik.Title
             // Read once in Start from the "GameController" master data; 0 is shown when no high
             // score is stored.
             int highScore = DataController.GetPropertyFromMasterData("GameController", "HighScore", 0);
-            string highscore = highScore.ToString();
-            Debug.Log("HighScoreAccessor:HighScore:" + highscore);
-            GetComponent<Text>().text = highscore;
+            string highScoreText = highScore.ToString();
+            Debug.Log("HighScoreAccessor:HighScore:" + highScoreText);
+            GetComponent<Text>().text = highScoreText;
         }
 
     }

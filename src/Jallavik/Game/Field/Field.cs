@@ -144,13 +144,13 @@ namespace Jallavik.Game.Field
                 // The int overload of Range excludes its max, so the roll is 1..maxNum and each
                 // entry is picked on a band as wide as its weight.
                 int nRandomNum = UnityEngine.Random.Range(1, maxNum + 1);
-                int uintTemp = 0;
+                int cumulativeWeight = 0;
                 foreach (KeyValuePair<int, int> item in areaProbabilityPairDic)
                 {
-                    uintTemp += item.Value;
+                    cumulativeWeight += item.Value;
                     // Walks the cumulative weights: with 5,3,2 a roll of 6 passes 5 and stops at
                     // 8, picking the second ID.
-                    if (nRandomNum <= uintTemp)
+                    if (nRandomNum <= cumulativeWeight)
                     {
                         randomAreaIDList.Add(item.Key);
                         // Removing the picked stage and its weight makes picks without

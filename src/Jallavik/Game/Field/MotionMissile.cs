@@ -74,22 +74,22 @@ namespace Jallavik.Game.Field
                 if (relY < DistanceThreshold)
                 {
                     //プレイヤーの方向への回転角を算出
-                    float op1 = Mathf.Atan2(player.transform.position.y - this.transform.position.y, player.transform.position.x - this.transform.position.x) * Mathf.Rad2Deg - 90.0f;
-                    if (op1 < -180.0f)
+                    float angle = Mathf.Atan2(player.transform.position.y - this.transform.position.y, player.transform.position.x - this.transform.position.x) * Mathf.Rad2Deg - 90.0f;
+                    if (angle < -180.0f)
                     {
-                        _rotateAngle = op1 + 360.0f;
+                        _rotateAngle = angle + 360.0f;
                     }
                     else
                     {
-                        _rotateAngle = op1;
+                        _rotateAngle = angle;
                     }
 
                     //距離算出
                     float relX = player.transform.position.x - this.transform.position.x;
-                    float relY2 = player.transform.position.y - this.transform.position.y;
+                    float signedRelY = player.transform.position.y - this.transform.position.y;
                     // The direction is fixed here, so the missile flies to where the player was,
                     // not where the player is now.
-                    _directionUnit = new Vector3(relX, relY2,0).normalized * Speed;
+                    _directionUnit = new Vector3(relX, signedRelY,0).normalized * Speed;
 
                     _isFindTarget = true;
                 }

@@ -89,12 +89,12 @@ namespace Jallavik.Game.Field
         {
             // The trigger is latched: once the player has come close, the motion runs to the end
             // even if the player moves away again.
-            RigidPlayer _rigidBody = GameController.Player;
+            RigidPlayer player = GameController.Player;
             if (!_isFindTarget)
             {
                 // Only the vertical distance counts, so the player's horizontal position never
                 // triggers the motion.
-                float distance = Mathf.Abs(_rigidBody.transform.position.y - transform.position.y);
+                float distance = Mathf.Abs(player.transform.position.y - transform.position.y);
                 if (distance < DistanceThreshold)
                 {
                     _isFindTarget = true;
