@@ -78,7 +78,7 @@ namespace Jallavik.Data{
 					else {
 						Debug.LogError("data のキャストに失敗しました : " + decryptedValue);
 					}
-					result = (R)(object)castedData;
+					result = (R)castedData;
 				}catch ( System.Exception e ){
 					Debug.Log(e.StackTrace);
 				}

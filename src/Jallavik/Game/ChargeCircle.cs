@@ -96,7 +96,7 @@ namespace Jallavik.Game
             _playerSprite = transform.GetComponentInChildren<SpriteRenderer>().gameObject;
             // This takes the root's rotation, not the child sprite's, and ScaleEffect resets the
             // sprite to it.
-            _playerSpriteDefaultRotation = transform.transform.rotation;
+            _playerSpriteDefaultRotation = transform.rotation;
             _playerDefaultScale = _playerSprite.transform.localScale;
 
             if (_mockCirclePrefab)

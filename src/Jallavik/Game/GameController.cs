@@ -246,11 +246,11 @@ namespace Jallavik.Game {
 		IEnumerator Goal() {
 			yield return new WaitForSeconds(1);
 			// ゴール
-			GameObject goalObj = Instantiate(_goalPrefab) as GameObject;
+			GameObject goalObj = Instantiate(_goalPrefab);
 			goalObj.transform.SetParent(Player.transform, false);
 
 			// スコア表示
-			GameObject worldCanvas = Instantiate(_worldCanvasPrefab) as GameObject;
+			GameObject worldCanvas = Instantiate(_worldCanvasPrefab);
 			worldCanvas.transform.SetParent(GameRoot.Instance.transform);
 
 			EffectScore scoreText = worldCanvas.GetComponentInChildren<EffectScore>();

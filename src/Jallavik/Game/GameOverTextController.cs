@@ -44,7 +44,7 @@ public class GameOverTextController:Utils.BaseMonoBehaviour {
 
 
 			    // プレハブからゲームオブジェクトを作成する
-			    GameObject effect = (GameObject)GameObject.Instantiate(prefab_);
+			    GameObject effect = GameObject.Instantiate(prefab_);
 			    effect.transform.position = GameController.Player.transform.position;
 				// Start one unit above the player so the text does not cover the character.
 				effect.transform.Translate (0,1f,0);

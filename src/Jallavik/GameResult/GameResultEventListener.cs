@@ -106,7 +106,7 @@ namespace Jallavik.GameResult
         public void CreateSharePopup()
         {
             // 呼び出すやつと親を決定
-            GameObject SharePopup = (GameObject)Instantiate(SharePanel);
+            GameObject SharePopup = Instantiate(SharePanel);
             // The popup is placed under the GameResultCanvas child of GameResultRoot, keeping its
             // local layout (worldPositionStays false).
             Transform parentCanvas = SingletonMonoBehaviour<GameResultRoot>.Instance.transform.FindChild(parentCanvasName_);

@@ -96,7 +96,7 @@ namespace Jallavik.Share{
 			Texture2D texture2d = new Texture2D(0, 0);
 			texture2d.LoadImage(bytes);
 			
-			return texture2d as Texture2D;
+			return texture2d;
 		}
 
 		public static void TakeScreenShot(){

@@ -46,7 +46,7 @@ namespace Jallavik.Utils{
 
 			// Spawn order is children, root objects, then UI.
 			foreach( Transform obj in childObjects ){
-				Transform t = Instantiate(obj) as Transform;
+				Transform t = Instantiate(obj);
 				if( t == null ){
 					Debug.LogError("オブジェクトが取得できませんでした");
 				}
@@ -58,7 +58,7 @@ namespace Jallavik.Utils{
 			}
 			
 			foreach( GameObject obj in childUIObjects ){
-				GameObject t = Instantiate(obj) as GameObject;
+				GameObject t = Instantiate(obj);
 				// false keeps the prefab's local RectTransform values instead of its world
 				// position.
 				t.transform.SetParent( transform, false );

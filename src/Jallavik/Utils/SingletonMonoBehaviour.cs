@@ -32,7 +32,7 @@ namespace Jallavik.Utils{
 		/// Searches on every call without caching, and does not log when absent.
 		/// </summary>
 		public static bool IsExist(){
-			return (T) FindObjectOfType( typeof(T) ) != null;
+			return FindObjectOfType( typeof(T) ) != null;
 		}
 
 		

@@ -81,7 +81,7 @@ namespace Jallavik.Utils
             {
                 _totalScoreRootPrefab = Resources.Load<TotalScoreRoot>("Prefabs/GameResult/TotalScoreCanvas/TotalScoreCanvas");
             }
-            TotalScoreRoot totalScoreCanvas = (TotalScoreRoot)Instantiate(_totalScoreRootPrefab);
+            TotalScoreRoot totalScoreCanvas = Instantiate(_totalScoreRootPrefab);
             totalScoreCanvas.Init(additionalScore, OffsetScore, callback);
 
         }
@@ -191,7 +191,7 @@ namespace Jallavik.Utils
 
         private void ScaleUpAnimationStart()
         {
-            ScaleUpAnimationForRectTrans rectTrans = (ScaleUpAnimationForRectTrans)Instance.gameObject.transform.Find( innerBackGroundPath_).GetComponent<ScaleUpAnimationForRectTrans>();
+            ScaleUpAnimationForRectTrans rectTrans = Instance.gameObject.transform.Find( innerBackGroundPath_).GetComponent<ScaleUpAnimationForRectTrans>();
             Action action = new Action(this.ProgressBarStart);
             rectTrans.StartAnimation(0, true, action);
         }
