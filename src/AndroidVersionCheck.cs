@@ -13,9 +13,7 @@ public class AndroidVersionCheck
     {
 
         AndroidJavaObject packageInfo = GetPackageInfo();
-        string name = packageInfo.Get<string>("versionName");
-
-        return name;
+        return packageInfo.Get<string>("versionName");
     }
 
     /// <summary>
@@ -34,10 +32,6 @@ public class AndroidVersionCheck
         AndroidJavaObject packageManager = context.Call<AndroidJavaObject>("getPackageManager");
         // GET_ACTIVITIES is read from PackageManager, not hard-coded; versionName is available
         // with any flag.
-        AndroidJavaObject packageInfo = packageManager.Call<AndroidJavaObject>("getPackageInfo", context.Call<string>("getPackageName"), packageManager.GetStatic<int>("GET_ACTIVITIES"));
-
-
-
-        return packageInfo;
+        return packageManager.Call<AndroidJavaObject>("getPackageInfo", context.Call<string>("getPackageName"), packageManager.GetStatic<int>("GET_ACTIVITIES"));
     }
 }

@@ -109,9 +109,7 @@ namespace Jallavik.Data
 			Buffer.BlockCopy ( encryptData , 16 , decryptData , 0 , encryptData.Length - 16 );
 			
 			// 複合化
-			byte[] dec = decrypt( decryptData , cryptKey , iv );
-
-			return dec;
+			return decrypt( decryptData , cryptKey , iv );
 		}
 
 		public static byte[] Decrypt( byte[] data , string cryptKey = CRYPT_KEY )
@@ -132,9 +130,7 @@ namespace Jallavik.Data
 			Buffer.BlockCopy ( encryptData , 16 , decryptData , 0 , encryptData.Length - 16 );
 			
 			// 複合化
-			byte[] dec = decrypt( decryptData , cryptKey , iv );
-
-			return dec;
+			return decrypt( decryptData , cryptKey , iv );
 		}
 
 		private static byte[] decrypt( byte[] data , string key , byte[] iv )
@@ -198,17 +194,13 @@ namespace Jallavik.Data
 		/*************************************/
 		public static string GetMD5( byte[] data )
 		{
-			string result = string.Empty;
-		
 			// MD5CryptoServiceProviderオブジェクトを作成
 			var md5 = new MD5CryptoServiceProvider();
 			byte[] hashData = md5.ComputeHash( data );
 			md5.Clear ();
 			
 			// This gives 32 lowercase hex characters with the dashes removed.
-			result = BitConverter.ToString ( hashData ).ToLower().Replace("-" , string.Empty );
-			
-			return result;
+			return BitConverter.ToString ( hashData ).ToLower().Replace("-" , string.Empty );
 		}
 	}
 }

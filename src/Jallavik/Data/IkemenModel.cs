@@ -136,8 +136,7 @@ namespace Jallavik.Data
 		 */
 		public static string GetOneData (int id)
 		{
-			var foodData = GetPlayerPrefsValue (id);
-			return foodData;
+			return GetPlayerPrefsValue (id);
 		}
 		
 		/**

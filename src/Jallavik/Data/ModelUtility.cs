@@ -16,8 +16,7 @@ namespace Jallavik.Data{
 
 		public static string EncryptValue(string value){
 			byte[] valueBytes = ConvertUtility.ConvertByte (value);
-			string encrypted = CryptUtility.Encrypt (valueBytes, ENCRYPT_KEY);
-			return encrypted;
+			return CryptUtility.Encrypt (valueBytes, ENCRYPT_KEY);
 		}
 
 		public static string DecryptValue(string cryptedValue){

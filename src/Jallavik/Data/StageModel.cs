@@ -124,8 +124,7 @@ namespace Jallavik.Data{
         /// </summary>
         public static List<StageModelHeader> GetAllAreaHeaders()
         {
-            var p = GetPlayerPrefsIdsValue();
-            List<object> jsonList = MiniJSON.Json.Deserialize(p) as List<object>;
+            List<object> jsonList = MiniJSON.Json.Deserialize(GetPlayerPrefsIdsValue()) as List<object>;
             List<StageModelHeader> output = new List<StageModelHeader>();
             foreach (object json in jsonList)
             {

@@ -192,8 +192,7 @@ namespace Jallavik.Utils
         private void ScaleUpAnimationStart()
         {
             ScaleUpAnimationForRectTrans rectTrans = Instance.gameObject.transform.Find( innerBackGroundPath_).GetComponent<ScaleUpAnimationForRectTrans>();
-            Action action = new Action(this.ProgressBarStart);
-            rectTrans.StartAnimation(0, true, action);
+            rectTrans.StartAnimation(0, true, ProgressBarStart);
         }
 
         private void ProgressBarStart()

@@ -140,9 +140,7 @@ namespace Kayac.Lobi.SDK
             {
                 return;
             }
-            string receiverName = _dismissObject;
-            string methodName = _dismissMethod;
-            LobiService.Reply(receiverName, methodName,
+            LobiService.Reply(_dismissObject, _dismissMethod,
                 () => new Dictionary<string, object> { { "result", movie != null ? 1 : 0 } });
         }
 

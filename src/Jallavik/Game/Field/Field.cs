@@ -258,9 +258,7 @@ namespace Jallavik.Game.Field
             // Loaded from Resources each call; the prefab must exist at this path in a Resources
             // folder.
             var prefab = Resources.Load ("Prefabs/Game/AreaChangeObj");
-		    var areaChgObj = Instantiate (prefab) as GameObject;
-
-            return areaChgObj;
+		    return Instantiate (prefab) as GameObject;
         }
 
         GimmickMotion generateGimmickInstance(GimmickType type, string imagePath)
@@ -316,8 +314,7 @@ namespace Jallavik.Game.Field
             // AreaNum and shows no name.
             if (0 < CurrentAreaNum && CurrentAreaNum <= AreaNum)
             {
-                var stageName = SingletonMonoBehaviour<StageName>.Instance;
-                stageName.SetText(_areaList[CurrentAreaNum-1].AreaName);
+                SingletonMonoBehaviour<StageName>.Instance.SetText(_areaList[CurrentAreaNum-1].AreaName);
             }
         }
 
