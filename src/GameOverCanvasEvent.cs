@@ -3,6 +3,7 @@ using UnityEngine.SceneManagement;
 using System.Collections;
 using UnityEngine;
 using Jallavik.Utils;
+using Jallavik.Game;
 
 public class GameOverCanvasEvent  : BaseMonoBehaviour{
 
@@ -12,9 +13,9 @@ public class GameOverCanvasEvent  : BaseMonoBehaviour{
  	public IEnumerator BlackFade() {
 
 		isFadeComplete_ = false;
-		// Waits 1.05 seconds, which matches GameOverTextController.executeTime, so the fade begins
-		// after the game-over effect ends.
-		yield return new WaitForSeconds(1.05f);
+		// Waits GameOverTextController.executeTime, so the fade begins after the game-over effect
+		// ends.
+		yield return new WaitForSeconds(GameOverTextController.executeTime);
 
 		Image panel = this.GetComponentInChildren<Image>();
 

@@ -29,7 +29,7 @@ public class Stars : MonoBehaviour {
 	public void SetStar(int count, Mode mode)
 	{
 		// Negative counts act like zero, since i < count is then never true.
-		count = count > maxStar_ ? 8 : count;
+		count = count > maxStar_ ? maxStar_ : count;
 		// Values outside the enum change nothing.
 		switch(mode)
 		{

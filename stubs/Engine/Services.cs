@@ -71,7 +71,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				string path = Path.Combine(Settings.DataFolder, "storage", "Android", "data", "com.example.game", "files");
+				string path = Path.Combine(Settings.DataFolder, "storage", "Android", "data", AndroidDevice.PackageName, "files");
 				Directory.CreateDirectory(path);
 				return path;
 			}

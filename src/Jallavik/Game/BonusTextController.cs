@@ -50,9 +50,9 @@ namespace Jallavik.Game
         private static readonly Dictionary<TextType, BonusPrefabInfo> _prefabInfoDict
         = new Dictionary<TextType, BonusPrefabInfo>()
         {
-            { TextType.Hot, new BonusPrefabInfo("Prefabs/Game/Ef_Lv1", Vector3.up * UP_SCORE_POSITION, Vector3.up * UP_SHOWN_POSITION) },
-            { TextType.VeryHot, new BonusPrefabInfo("Prefabs/Game/Ef_Lv2", Vector3.up * UP_SCORE_POSITION, Vector3.up * UP_SHOWN_POSITION) },
-            { TextType.HotHotHoooot, new BonusPrefabInfo("Prefabs/Game/Ef_Lv3", Vector3.up * UP_SCORE_POSITION, Vector3.up * UP_SHOWN_POSITION) }
+            { TextType.Hot, new BonusPrefabInfo(PREFAB_DIR + "Ef_Lv1", Vector3.up * UP_SCORE_POSITION, Vector3.up * UP_SHOWN_POSITION) },
+            { TextType.VeryHot, new BonusPrefabInfo(PREFAB_DIR + "Ef_Lv2", Vector3.up * UP_SCORE_POSITION, Vector3.up * UP_SHOWN_POSITION) },
+            { TextType.HotHotHoooot, new BonusPrefabInfo(PREFAB_DIR + "Ef_Lv3", Vector3.up * UP_SCORE_POSITION, Vector3.up * UP_SHOWN_POSITION) }
         };
 
         static GameObject _worldCanvasPrefab;

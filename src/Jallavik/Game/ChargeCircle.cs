@@ -108,7 +108,7 @@ namespace Jallavik.Game
                 // _mockCirclePrefab set whenever an overlap can happen.
                 _mockCircle.transform.localScale *= ColliderRadius * 3.7f;
 
-                _mockCircle.color = GetColor(false, -1);
+                _mockCircle.color = GetColor(false, (int)Level.NoTouch);
             }
         }
 
@@ -231,7 +231,7 @@ namespace Jallavik.Game
                 }
 
             }
-            else if (!_isExistTouchObjectInThisFrame || (IsAutoBonusMode && GetLevel() == 3))
+            else if (!_isExistTouchObjectInThisFrame || (IsAutoBonusMode && GetLevel() == (int)Level.Three))
             {
                 // 同時に動かしていないので動かすようにする
                 if (!_isExecutingTryExecBonusWithDelay)
@@ -265,7 +265,7 @@ namespace Jallavik.Game
             _isExecutingTryExecBonusWithDelay = true;
             // Skips the wait if level 3 is reached. Otherwise it waits up to DelayCheckBonus
             // seconds, so a brief gap does not end the charge.
-            while (GetLevel() < 3 && (GameTimeController.Time - startTime) < DelayCheckBonus)
+            while (GetLevel() < (int)Level.Three && (GameTimeController.Time - startTime) < DelayCheckBonus)
             {
                 yield return null;
             }
@@ -424,7 +424,7 @@ namespace Jallavik.Game
                 //ボーナス時は一番最後はフェードアウトもあるけど、タップして終わらない限りは大きくなっていき、大きさだけ行き着く。
                 SpriteRenderer circleEffectGo = CreateCircleEffect();
                 StartCoroutine(FadeOutCircle(circleEffectGo, 0.5f));
-                StartCoroutine(AreaColorTo(this._mockCircle, GetColor(false, -1), 0.2f));
+                StartCoroutine(AreaColorTo(this._mockCircle, GetColor(false, (int)Level.NoTouch), 0.2f));
 
                 circleEffectGo.gameObject.transform.localScale = Vector3.one * 0;
                 iTweenForGame.ScaleTo(circleEffectGo.gameObject, iTweenForGame.Hash("name", "ExecLightCircleEffect", "scale", damageRatio, "time", 0.5f,
@@ -439,7 +439,7 @@ namespace Jallavik.Game
                     StartCoroutine(FadeOutCircle(circle, 0.2f));
                     // This runs once per ring, so several colour coroutines may run on the same
                     // circle at once.
-                    StartCoroutine(AreaColorTo(this._mockCircle, GetColor(false, -1), 0.2f));
+                    StartCoroutine(AreaColorTo(this._mockCircle, GetColor(false, (int)Level.NoTouch), 0.2f));
                 }
             }
         }

@@ -232,7 +232,7 @@ namespace Jallavik.Game {
 
 		static void ClearEffect() {
 			// エフェクト
-			Vector3 pos = Field.Field.Instance.GetGoalPosition(1f);
+			Vector3 pos = Field.Field.Instance.GetGoalPosition(RigidPlayer.CLEAR_MOVE_EFFECT_TIME);
 			// Places the clear effect 3.4 units below the goal position.
 			pos.y -= 3.4f;
 			Player.ExecClearEffect(pos);

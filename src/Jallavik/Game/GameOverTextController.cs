@@ -47,7 +47,7 @@ public class GameOverTextController:Utils.BaseMonoBehaviour {
 			    GameObject effect = GameObject.Instantiate(prefab_);
 			    effect.transform.position = GameController.Player.transform.position;
 				// Start one unit above the player so the text does not cover the character.
-				effect.transform.Translate (0,1f,0);
+				effect.transform.Translate (0,TARGET_POSITION_OFFSET,0);
 
 
 				// エフェクトを透明にしていく

@@ -268,7 +268,7 @@ namespace Jallavik.Game.Field
             // here, and type 0 loads "Prefabs/Game/" with an empty name.
             var prefab = Resources.Load ("Prefabs/Game/" + FILE_NAMES[(int)type]);
 
-            if(type != 0)
+            if(type != GimmickType.NONE)
             {
                 //ギミックtypeからオブジェクト生成
                 var obj = Instantiate (prefab) as GameObject;
