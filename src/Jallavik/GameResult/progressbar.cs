@@ -108,7 +108,7 @@ namespace Jallavik.GameResult
         {
             // Only one callback is kept; a second ProgressStart before Progress finishes replaces
             // it.
-            callBack_ = callBack != null ? callBack : null;
+            callBack_ = callBack;
             // When the range is zero or negative the start is 0, which avoids dividing by zero.
             float startScale = (maxPoint - minPoint) > 0 ? (startPoint - minPoint) / (maxPoint - minPoint) : 0;
             image_.fillAmount = startScale;
